@@ -1,0 +1,15 @@
+using System;
+
+namespace RALRARIX.ISKNLib
+{
+  /// <summary>
+  /// abort exception
+  /// </summary>
+  public class EAbortException : ApplicationException
+  {
+    /// <summary>
+    /// konstruktor
+    /// </summary>
+    public EAbortException() : base("AbortRequested") { }
+  }
+}

@@ -1,0 +1,12 @@
+namespace RALRARIX.ISKNLib
+{
+    /// <summary>
+    /// Variants of the application configuration.
+    /// </summary>
+    public enum ISKNAppConfiguration
+    {
+        Default,
+        GP,
+        Free
+    }
+}

@@ -1,0 +1,21 @@
+namespace RALRARIX.Pro.Components.Protocols
+{
+    /// <summary>
+    /// Represents the severity of a protocol item.
+    /// </summary>
+    public enum ProtocolItemSeverity
+    {
+        /// <summary>
+        /// An information.
+        /// </summary>
+        Information,
+        /// <summary>
+        /// A warning.
+        /// </summary>
+        Warning,
+        /// <summary>
+        /// An error.
+        /// </summary>
+        Error
+    }
+}
