@@ -1,5 +1,6 @@
 namespace RALRARIX.WSDP.API
 {
+    using RALRARIX.WSDP.v28.XSDClasses.Sestavy.Base;
     using System.Xml.Serialization;
 
     /// <remarks/>
