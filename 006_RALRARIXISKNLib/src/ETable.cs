@@ -177,6 +177,40 @@ namespace RALRARIX.ISKNLib
 		}
 
 		/// <summary>
+		/// konstruktory pro tabulky rady T (TBaseTable); informace o tabulce se pripoji stejne
+		/// </summary>
+		public ETable(string Message, TBaseTable ATable)
+						: base(Message)
+		{
+			this._MoreDescription += TableNameMess(ATable);
+		}
+
+		public ETable(string Message, TBaseTable ATable, Exception InnerException)
+						: base(Message, InnerException)
+		{
+			this._MoreDescription += TableNameMess(ATable);
+		}
+
+		public ETable(string Message, string AMoreDescrition, TBaseTable ATable)
+						: base(Message, AMoreDescrition)
+		{
+			this._MoreDescription += TableNameMess(ATable);
+		}
+
+		public ETable(string Message, string AMoreDescrition, TBaseTable ATable, Exception InnerException)
+						: base(Message, AMoreDescrition, InnerException)
+		{
+			this._MoreDescription += TableNameMess(ATable);
+		}
+
+		private static string TableNameMess(TBaseTable ATable)
+		{
+			StringWriter AMess = new StringWriter();
+			AMess.WriteLine(ATable.GetTableNameMess());
+			return AMess.ToString();
+		}
+
+		/// <summary>
 		/// vlastnost k tabulce
 		/// </summary>
 		public BaseTable Table

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using RALRARIX.ISKNLib.Properties;
 using RALRARIX.ISKNLib;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;

@@ -320,7 +320,7 @@ namespace RALRARIX.ISKNLib.Vfk
         {
             // Idempotent: once built, or when nothing was edited, it returns at once; it always
             // returns true.
-            if (newFields != null || !HasNewValues)
+            if (this.newFields != null || !HasNewValues)
                 return true;
             VfkReader vfkReader = new VfkReader(encoding, numberFormat);
             // This local hides the member field, which is only set at the end.

@@ -33,10 +33,8 @@ namespace RALRARIX.ISKNLib.Vfk
         {
             get
             {
-                // The guard tests ChangesContextField, but the value read is DataStateField. A
-                // block that defines only one of the two fields therefore either skips parsing or
-                // reads a null field.
-                if (DataBlock.ChangesContextField != null)
+                // A block without the STAV_DAT field gives 0.
+                if (DataBlock.DataStateField != null)
                 {
                     string VLF = Values[DataBlock.DataStateField.Index];
                     int iVLF;
