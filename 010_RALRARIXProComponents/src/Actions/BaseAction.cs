@@ -262,7 +262,7 @@ namespace RALRARIX.Pro.Components.Actions
         /// Reports an information/warning/error and adds it to the protocol.
         /// </summary>
         /// <param name="message">The message.</param>
-        protected void Report(string message, ProtocolItemSeverity severity, Exception e = null)
+        protected void Report(string message, ProtocolItemSeverity severity = ProtocolItemSeverity.Information, Exception e = null)
         {
             if (e == null)
             {

@@ -1,5 +1,4 @@
 using RALRARIX.Pro.Components.MVVM;
-using RALRARIX.Pro.Components.Properties;
 using ArcGIS.Desktop.Catalog;
 using ArcGIS.Desktop.Core;
 using ArcGIS.Desktop.Framework.Dialogs;
@@ -166,7 +165,7 @@ namespace RALRARIX.Pro.Components.Controls
                             //Configure open file dialog box
                             OpenItemDialog dlg = new OpenItemDialog
                             {
-                                   Title = Resources.LBL_OPEN_FILE,
+                                   Title = Properties.Resources.LBL_OPEN_FILE,
                                    AlwaysUseInitialLocation = true
                             };
                             if (IsMultiSelect)
@@ -263,7 +262,7 @@ namespace RALRARIX.Pro.Components.Controls
                                    message += Environment.NewLine + ex.InnerException.Message;
                             }
 
-                            MessageBox.Show(message, Resources.LBL_ERROR, MessageBoxButton.OK, MessageBoxImage.Error);
+                            MessageBox.Show(message, Properties.Resources.LBL_ERROR, MessageBoxButton.OK, MessageBoxImage.Error);
                      }
               }
 

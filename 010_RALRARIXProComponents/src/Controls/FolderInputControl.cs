@@ -1,5 +1,4 @@
 using RALRARIX.Pro.Components.MVVM;
-using RALRARIX.Pro.Components.Properties;
 using ArcGIS.Desktop.Catalog;
 using ArcGIS.Desktop.Core;
 using ArcGIS.Desktop.Framework.Dialogs;
@@ -108,7 +107,7 @@ namespace RALRARIX.Pro.Components.Controls
                             //Configure open folder dialog box
                             OpenItemDialog dlg = new OpenItemDialog
                             {
-                                   Title = Resources.LBL_OPEN_FOLDER,
+                                   Title = Properties.Resources.LBL_OPEN_FOLDER,
                                    AlwaysUseInitialLocation = true
                             };
                             dlg.MultiSelect = false;
@@ -134,7 +133,7 @@ namespace RALRARIX.Pro.Components.Controls
                                    message += Environment.NewLine + ex.InnerException.Message;
                             }
 
-                            MessageBox.Show(message, Resources.LBL_ERROR, MessageBoxButton.OK, MessageBoxImage.Error);
+                            MessageBox.Show(message, Properties.Resources.LBL_ERROR, MessageBoxButton.OK, MessageBoxImage.Error);
                      }
               }
 

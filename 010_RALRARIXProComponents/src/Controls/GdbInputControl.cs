@@ -1,5 +1,4 @@
 using RALRARIX.Pro.Components.MVVM;
-using RALRARIX.Pro.Components.Properties;
 using ArcGIS.Desktop.Catalog;
 using ArcGIS.Desktop.Core;
 using ArcGIS.Desktop.Framework.Dialogs;
@@ -117,7 +116,7 @@ namespace RALRARIX.Pro.Components.Controls
                             //Configure open geodatabase dialog box
                             OpenItemDialog dlg = new OpenItemDialog
                             {
-                                   Title = Resources.LBL_OPEN_GDB,
+                                   Title = Properties.Resources.LBL_OPEN_GDB,
                                    AlwaysUseInitialLocation = true
                             };
                             dlg.MultiSelect = false;
@@ -144,7 +143,7 @@ namespace RALRARIX.Pro.Components.Controls
                                    message += Environment.NewLine + ex.InnerException.Message;
                             }
 
-                            MessageBox.Show(message, Resources.LBL_ERROR, MessageBoxButton.OK, MessageBoxImage.Error);
+                            MessageBox.Show(message, Properties.Resources.LBL_ERROR, MessageBoxButton.OK, MessageBoxImage.Error);
                      }
               }
 

@@ -16,6 +16,10 @@ namespace RALRARIX.Pro.Components.Protocols
         /// <summary>
         /// An error.
         /// </summary>
-        Error
+        Error,
+        /// <summary>
+        /// A detail for tracing the work, below an information.
+        /// </summary>
+        Debug
     }
 }
