@@ -94,6 +94,14 @@ namespace RALRARIX.ISKN.Actions
             }
         }
 
+        /// <summary>
+        /// Starts the action in a background thread.
+        /// </summary>
+        protected async virtual Task StartInternalBackgroundAsync()
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion Background Execution
         
         #region Action Skip

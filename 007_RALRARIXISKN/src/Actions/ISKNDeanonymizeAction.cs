@@ -62,7 +62,7 @@ namespace RALRARIX.ISKN.Actions
         {
             try
             {
-                Report(Properties.Resources.STATUS_LOADING_TEMPLATE, ProtocolItemSeverity.Info);
+                Report(Properties.Resources.STATUS_LOADING_TEMPLATE, ProtocolItemSeverity.Information);
                 Template.Load();
             }
             catch (ISKNException e)
@@ -90,7 +90,7 @@ namespace RALRARIX.ISKN.Actions
                     {
                         CancellationToken ct = Token.Token;
                         Report(string.Format(Properties.Resources.STATUS_DEANONYMIZATION_START,
-                            Path.GetFileName(WorkspacePath)), ProtocolItemSeverity.Info);
+                            Path.GetFileName(WorkspacePath)), ProtocolItemSeverity.Information);
                         ct.ThrowIfCancellationRequested();
                         // OPSUB is always first in this list, so its resolved ID_D values exist
                         // before related tables copy them through the join.
@@ -110,7 +110,7 @@ namespace RALRARIX.ISKN.Actions
                         }
                         // Progress maximum is the sum of row counts of all existing tables. Each
                         // row is expected to report one step.
-                        Report(new ActionProgress() { ProgressMaxValue = totalDeanonymCount });
+                        Report(new ActionProgress() { MaxValue = totalDeanonymCount });
 
                         //Delete duplicite rows in OPSUB table.
                         DeleteIdentical(anonymTable, anonymRelationField, workspace, ct);
@@ -125,7 +125,7 @@ namespace RALRARIX.ISKN.Actions
                                     continue;
                                 }
                                 ct.ThrowIfCancellationRequested();
-                                Report(string.Format(Properties.Resources.STATUS_DEANONYMIZATION_TABLE, tableName), ProtocolItemSeverity.Info);
+                                Report(string.Format(Properties.Resources.STATUS_DEANONYMIZATION_TABLE, tableName), ProtocolItemSeverity.Information);
 
                                 // Each table is edited in its own ApplyEdits call, so tables are
                                 // saved independently of one another.
@@ -136,7 +136,7 @@ namespace RALRARIX.ISKN.Actions
                                     else
                                         DeanonymizeRelatedTable(workspace, ct, tableName);
 
-                                    Report(Properties.Resources.STATUS_SAVING, ProtocolItemSeverity.Info);
+                                    Report(Properties.Resources.STATUS_SAVING, ProtocolItemSeverity.Information);
                                 }, false);
 
                                 ReportCounts(tableName);
@@ -190,12 +190,12 @@ namespace RALRARIX.ISKN.Actions
                         if (ProgressMaxValue > ProgressValue)
                         {
                             if (ProgressValue != ProgressMaxValue)
-                                Report(new ActionProgress() { ProgressChange = ProgressMaxValue - ProgressValue });
+                                Report(new ActionProgress() { Value = ProgressMaxValue - ProgressValue });
                         }
                     }
                     catch (Exception)
                     {
-                        Status = ActionStatus.Fail;
+                        Status = ActionStatus.Failed;
                         throw;
                     }
                     finally
@@ -207,7 +207,7 @@ namespace RALRARIX.ISKN.Actions
                             try
                             {
                                 InsertMetadata(workspace, IsFailed);
-                                Report(Properties.Resources.STATUS_SAVING, ProtocolItemSeverity.Info);
+                                Report(Properties.Resources.STATUS_SAVING, ProtocolItemSeverity.Information);
                             }
                             catch (Exception e)
                             {
@@ -225,7 +225,7 @@ namespace RALRARIX.ISKN.Actions
                             finally
                             {
                                 // The protocol error total is copied only on failure.
-                                if (Status == ActionStatus.Fail)
+                                if (Status == ActionStatus.Failed)
                                     Protocol.TotalErrorCount = totalErrorCount;
                             }
                         }, false);
@@ -234,7 +234,7 @@ namespace RALRARIX.ISKN.Actions
                         ctiOsProxy.Dispose();
                     }
                     Report(string.Format(Properties.Resources.STATUS_DEANONYMIZATION_DONE_TOTAL_COUNT,
-                        Path.GetFileName(WorkspacePath), Protocol.TotalUpdatedCount, Protocol.TotalErrorCount), ProtocolItemSeverity.Info);
+                        Path.GetFileName(WorkspacePath), Protocol.TotalUpdatedCount, Protocol.TotalErrorCount), ProtocolItemSeverity.Information);
                 }
             }
             catch (OperationCanceledException)
@@ -331,7 +331,7 @@ namespace RALRARIX.ISKN.Actions
                                                     {
                                                         Report(new ActionProgress()
                                                         {
-                                                            ProgressChange = 1
+                                                            Value = 1
                                                         });
                                                         continue;
                                                     }
@@ -363,7 +363,7 @@ namespace RALRARIX.ISKN.Actions
                                                             rowCount++;
                                                             Report(new ActionProgress()
                                                             {
-                                                                ProgressChange = 1
+                                                                Value = 1
                                                             });
                                                         }
                                                     }
@@ -374,7 +374,7 @@ namespace RALRARIX.ISKN.Actions
                                                         rowCount++;
                                                         Report(new ActionProgress()
                                                         {
-                                                            ProgressChange = 1
+                                                            Value = 1
                                                         });
                                                     }
                                                 }
@@ -388,7 +388,7 @@ namespace RALRARIX.ISKN.Actions
 
                                                     Report(new ActionProgress()
                                                     {
-                                                        ProgressChange = 1
+                                                        Value = 1
                                                     });
                                                 }
                                             }
@@ -527,7 +527,7 @@ namespace RALRARIX.ISKN.Actions
                                     {
                                         Report(new ActionProgress()
                                         {
-                                            ProgressChange = 1
+                                            Value = 1
                                         });
                                         continue;
                                     }
@@ -552,7 +552,7 @@ namespace RALRARIX.ISKN.Actions
                                 if (keyCount == keys.Count)
                                     Report(new ActionProgress()
                                     {
-                                        ProgressChange = 1
+                                        Value = 1
                                     });
                                 if (keys.Count > maxKeyCount)
                                     DeanonymizeRows(anonymousRows, fieldNames, rowBuffer, tableName, keys);
@@ -805,7 +805,7 @@ namespace RALRARIX.ISKN.Actions
                         if (!rowsToUpdate.Contains(anonymousRow.RowToUpdate))
                             Report(new ActionProgress()
                             {
-                                ProgressChange = 1
+                                Value = 1
                             });
                         rowsToUpdate.Add(anonymousRow.RowToUpdate);
                     }
@@ -861,7 +861,7 @@ namespace RALRARIX.ISKN.Actions
                     // Reached only under SkipError; otherwise the throw above ends processing.
                     Report(new ActionProgress()
                     {
-                        ProgressChange = 1
+                        Value = 1
                     });
                 }
             }
@@ -876,7 +876,7 @@ namespace RALRARIX.ISKN.Actions
         {
             using (Table table = workspace.OpenTable(ISKNWorkspaceMetadata.Name))
             {
-                Report(Properties.Resources.STATUS_INSERTING_METADATA, ProtocolItemSeverity.Info);
+                Report(Properties.Resources.STATUS_INSERTING_METADATA, ProtocolItemSeverity.Information);
                 using (RowBuffer rowBuffer = table.CreateRowBuffer())
                 {
                     using (InsertCursor insert = table.CreateInsertCursor())
@@ -962,12 +962,12 @@ namespace RALRARIX.ISKN.Actions
                     // Deletion happens after the cursor is closed, from the collected object ids.
                     if (deletedOIDs.Count > 0)
                     {
-                        Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_DELETING, tableName), ProtocolItemSeverity.Info);
+                        Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_DELETING, tableName), ProtocolItemSeverity.Information);
                         try
                         {
                             int deleteCount = 0;
                             workspace.DeleteRows(table, deletedOIDs, ct, ref deleteCount);
-                            Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_TABLE_DONE, tableName, deleteCount), ProtocolItemSeverity.Info);
+                            Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_TABLE_DONE, tableName, deleteCount), ProtocolItemSeverity.Information);
                         }
                         catch (OperationCanceledException)
                         {
@@ -990,7 +990,7 @@ namespace RALRARIX.ISKN.Actions
             Report(new ActionProgress()
             {
                 ProtocolItem = new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_DEANONYMIZATION_TABLE_DONE, tableName, rowCount, errorCount),
-                ProtocolItemSeverity.Info, tableName, 0, rowCount, 0, errorCount)
+                ProtocolItemSeverity.Information, tableName, 0, rowCount, 0, errorCount)
             });
             rowCount = 0;
             errorCount = 0;

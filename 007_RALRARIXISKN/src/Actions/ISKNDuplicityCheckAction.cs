@@ -102,7 +102,7 @@ namespace RALRARIX.ISKN.Actions
             {
                 try
                 {
-                    this.Report(Properties.Resources.STATUS_LOADING_TEMPLATE, ProtocolItemSeverity.Info);
+                    this.Report(Properties.Resources.STATUS_LOADING_TEMPLATE, ProtocolItemSeverity.Information);
                     this.Template.Load();
 
                     this.Document.LoadHeader();
@@ -123,11 +123,11 @@ namespace RALRARIX.ISKN.Actions
 
             try
             {
-                using (ISKNWorkspace workspace = new ISKNWorkspace(this.WorkspacePath))
+                using (ISKNWorkspace workspace = new ISKNWorkspace(this.WorkspacePath, string.Empty))
                 {
                     var ct = this.Token.Token;
 
-                    this.Report(Properties.Resources.STATUS_DUPLICITY_CHECK_START, ProtocolItemSeverity.Info);
+                    this.Report(Properties.Resources.STATUS_DUPLICITY_CHECK_START, ProtocolItemSeverity.Information);
 
                     ct.ThrowIfCancellationRequested();
 
@@ -151,7 +151,7 @@ namespace RALRARIX.ISKN.Actions
                                 continue;
                             }
 
-                            this.Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_TABLE, table.Name), ProtocolItemSeverity.Info);
+                            this.Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_TABLE, table.Name), ProtocolItemSeverity.Information);
 
                             //ZKONTROLOVAT ANONYMNI ZAZNAMY
                             if (doAnonymousCheck)
@@ -180,7 +180,7 @@ namespace RALRARIX.ISKN.Actions
                             }
 
                             this.DeleteIdentical(table.Name, pkFieldIndexes, workspace, ct);
-                            this.Report(new ActionProgress(new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_TABLE_DONE, table.Name, deleteRowCount), ProtocolItemSeverity.Info, table.Name, 0, 0, deleteRowCount)));
+                            this.Report(new ActionProgress(new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_TABLE_DONE, table.Name, deleteRowCount), ProtocolItemSeverity.Information, table.Name, 0, 0, deleteRowCount)));
                             deleteRowCount = 0;
 
                             // Point-row cleanup runs only when the header reports a change-data
@@ -189,9 +189,9 @@ namespace RALRARIX.ISKN.Actions
                             {
                                 if (NO_HISTORY_TABLES.Contains(table.Name))
                                 {
-                                    this.Report(string.Format(Properties.Resources.STATUS_DELETING_POINT_TABLES, table.Name), ProtocolItemSeverity.Info);
+                                    this.Report(string.Format(Properties.Resources.STATUS_DELETING_POINT_TABLES, table.Name), ProtocolItemSeverity.Information);
                                     this.DeleteNoRelationRows(table.Name, workspace, ct);
-                                    this.Report(new ActionProgress(new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_DELETING_POINT_TABLES_DONE, table.Name, deleteRowCount), ProtocolItemSeverity.Info, table.Name, 0, 0, deleteRowCount)));
+                                    this.Report(new ActionProgress(new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_DELETING_POINT_TABLES_DONE, table.Name, deleteRowCount), ProtocolItemSeverity.Information, table.Name, 0, 0, deleteRowCount)));
                                     deleteRowCount = 0;
                                 }
                             }
@@ -199,10 +199,10 @@ namespace RALRARIX.ISKN.Actions
                             this.Report(new ActionProgress(null, 1));
                         }
 
-                        this.Report(Properties.Resources.STATUS_SAVING, ProtocolItemSeverity.Info);
+                        this.Report(Properties.Resources.STATUS_SAVING, ProtocolItemSeverity.Information);
                     }, false);
 
-                    this.Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_DONE_TOTAL_COUNT, this.Protocol.TotalDeletedCount), ProtocolItemSeverity.Info);
+                    this.Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_DONE_TOTAL_COUNT, this.Protocol.TotalDeletedCount), ProtocolItemSeverity.Information);
                 }
             }
             catch (OperationCanceledException)
@@ -551,7 +551,7 @@ namespace RALRARIX.ISKN.Actions
 
                     if (identical.Count > 0)
                     {
-                        this.Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_DELETING, tableName), ProtocolItemSeverity.Info);
+                        this.Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_DELETING, tableName), ProtocolItemSeverity.Information);
 
                         try
                         {
@@ -629,7 +629,7 @@ namespace RALRARIX.ISKN.Actions
 
                 if (anonymous.Count > 0)
                 {
-                    this.Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_DELETING_ANONYM, tableName), ProtocolItemSeverity.Info);
+                    this.Report(string.Format(Properties.Resources.STATUS_DUPLICITY_CHECK_DELETING_ANONYM, tableName), ProtocolItemSeverity.Information);
 
                     try
                     {

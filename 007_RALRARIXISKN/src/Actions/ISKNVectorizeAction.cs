@@ -143,12 +143,12 @@ namespace RALRARIX.ISKN.Actions
                                     }
                                     else
                                     {
-                                        Report(string.Format(Properties.Resources.STATUS_VECTORIZATION_FC_NOT_FOUND, fc.Name), ProtocolItemSeverity.WARNING);
+                                        Report(string.Format(Properties.Resources.STATUS_VECTORIZATION_FC_NOT_FOUND, fc.Name), ProtocolItemSeverity.Warning);
                                     }
                                 }
                                 else
                                 {
-                                    Report(string.Format(Properties.Resources.STATUS_VECTORIZATION_SKIP, fc.Name), ProtocolItemSeverity.INFORMATION);
+                                    Report(string.Format(Properties.Resources.STATUS_VECTORIZATION_SKIP, fc.Name), ProtocolItemSeverity.Information);
                                 }
                             }
                             catch (OperationCanceledException)
@@ -176,9 +176,9 @@ namespace RALRARIX.ISKN.Actions
                                     }
 
                                     if (e is ISKNException)
-                                        Report(e.ToString(), ProtocolItemSeverity.ERROR, e.InnerException);
+                                        Report(e.ToString(), ProtocolItemSeverity.Error, e.InnerException);
                                     else
-                                        Report(string.Format(Properties.Resources.ERR_VECTORIZE_FC, fc.Name), ProtocolItemSeverity.ERROR, e);
+                                        Report(string.Format(Properties.Resources.ERR_VECTORIZE_FC, fc.Name), ProtocolItemSeverity.Error, e);
 
                                     // Reaching the limit exactly also stops the run, after this
                                     // error has been reported. With a limit of 3, the third error
@@ -209,7 +209,7 @@ namespace RALRARIX.ISKN.Actions
                     {
                         // Lets IsFailed, read in the finally below, mark the metadata row as
                         // failed before the exception travels on.
-                        Status = ActionStatus.ERROR;//for metadata insertion in finally
+                        Status = ActionStatus.Failed;//for metadata insertion in finally
                         throw;//rollback all changes
                     }
                     finally
@@ -231,7 +231,7 @@ namespace RALRARIX.ISKN.Actions
 
                                 if (Config.VectorizeParams.SkipError)
                                 {
-                                    Report(e.ToString(), ProtocolItemSeverity.ERROR, e.InnerException);
+                                    Report(e.ToString(), ProtocolItemSeverity.Error, e.InnerException);
 
                                     if (totalErrorCount >= Config.VectorizeParams.MaxErrorCount)
                                         throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, Config.VectorizeParams.MaxErrorCount.ToString()));
@@ -246,7 +246,7 @@ namespace RALRARIX.ISKN.Actions
                                 // On failure the protocol total is overwritten with this action's
                                 // count, and deletions from the layer that failed are taken off
                                 // the reported deleted total.
-                                if (Status == ActionStatus.ERROR)
+                                if (Status == ActionStatus.Failed)
                                 {
                                     Protocol.TotalErrorCount = totalErrorCount;
                                     Protocol.TotalDeletedCount = Protocol.TotalDeletedCount - deleteCount;
@@ -268,17 +268,17 @@ namespace RALRARIX.ISKN.Actions
             }
             catch (OperationCanceledException)
             {
-                Report(Properties.Resources.MSG_CANCEL, ProtocolItemSeverity.ERROR);
+                Report(Properties.Resources.MSG_CANCEL, ProtocolItemSeverity.Error);
                 throw;
             }
             catch (ISKNException e)
             {
-                Report(e.Message, ProtocolItemSeverity.ERROR, e.InnerException);
+                Report(e.Message, ProtocolItemSeverity.Error, e.InnerException);
                 throw;
             }
             catch (Exception e)
             {
-                Report(Properties.Resources.ERR_VECTORIZATION, ProtocolItemSeverity.ERROR, e);
+                Report(Properties.Resources.ERR_VECTORIZATION, ProtocolItemSeverity.Error, e);
                 throw;
             }
             finally
@@ -313,7 +313,7 @@ namespace RALRARIX.ISKN.Actions
                 
                 Report(new ActionProgress(new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_VECTORIZATION_DELETE_DONE,
                     fc.Name, deleteCount
-                    ), ProtocolItemSeverity.INFORMATION, fc.Name, 0, 0, deleteCount, 0)));
+                    ), ProtocolItemSeverity.Information, fc.Name, 0, 0, deleteCount, 0)));
             }
             Report(string.Format(Properties.Resources.STATUS_VECTORIZATION_FC, fc.Name));
 
@@ -475,7 +475,7 @@ namespace RALRARIX.ISKN.Actions
         private void ReportCounts(string tableName)
         {
             Report(new ActionProgress(new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_VECTORIZATION_FC_DONE,
-                tableName, rowCount, errorCount), ProtocolItemSeverity.INFORMATION, tableName, rowCount, 0, 0, errorCount)));
+                tableName, rowCount, errorCount), ProtocolItemSeverity.Information, tableName, rowCount, 0, 0, errorCount)));
             //reset 
             rowCount = 0;
             errorCount = 0;

@@ -1,5 +1,3 @@
-using ArcGIS.Core.Internal.CIM;
-
 namespace RALRARIX.ISKN.Geodatabase
 {
     /// <summary>

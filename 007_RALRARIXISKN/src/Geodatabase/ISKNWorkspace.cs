@@ -6,14 +6,11 @@ using ArcGIS.Core.Data;
 using System.Threading;
 using System.Linq;
 using System.Windows;
-using ArcGIS.Core.Data.Exceptions;
 using ArcGIS.Desktop.Framework.Contracts;
 using ArcGIS.Core.Data.DDL;
 using RALRARIX.ISKN.Exceptions;
 using RALRARIX.Pro.Components.Actions;
-using RALRARIX.ISKN.ResultObjects;
 using RALRARIX.ISKN.Python;
-using RALRARIX.WSDP.API.Entities;
 
 namespace RALRARIX.ISKN.Geodatabase
 {
@@ -394,8 +391,13 @@ namespace RALRARIX.ISKN.Geodatabase
     /// </summary>
     public void CreateDomain(VfkBlockSentence sentence, Dictionary<object, string> codesDescriptions)
     {
+      // The codes come as the text of the template's data lines; the domain takes values of its
+      // field type.
+      FieldType codeType = sentence.Fields.ElementAt(0).DataType;
       SortedList<object, string> codes_descriptions
-          = new SortedList<object, string>(codesDescriptions);
+          = new SortedList<object, string>(codesDescriptions.ToDictionary(
+              x => codeType == FieldType.Integer ? long.Parse(x.Key.ToString()) : codeType == FieldType.Double ? double.Parse(x.Key.ToString(), System.Globalization.CultureInfo.InvariantCulture) : x.Key,
+              x => x.Value));
       CodedValueDomainDescription cvd = new CodedValueDomainDescription(
                   sentence.Name,
                   sentence.Fields.ElementAt(0).DataType,

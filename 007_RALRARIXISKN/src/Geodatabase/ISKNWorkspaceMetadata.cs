@@ -82,7 +82,7 @@ namespace RALRARIX.ISKN.Geodatabase
           + string.Format(quotedVal, header.ValidFrom == DateTime.MinValue ? string.Empty : header.ValidFrom.ToString(CultureInfo.GetCultureInfo("cs-CZ")))
           + string.Format(quotedVal, header.ValidTo == DateTime.MinValue ? string.Empty : header.ValidTo.ToString(CultureInfo.GetCultureInfo("cs-CZ")))
           + changeVfkVal;
-      return new VfkDataSentence(vfkVal);
+      return new VfkDataSentence(vfkVal, -1);
     }
   }
 }

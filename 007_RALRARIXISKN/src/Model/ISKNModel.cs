@@ -1,6 +1,5 @@
 using RALRARIX.ISKN.Exceptions;
 using RALRARIX.ISKN.Geodatabase.Tables;
-using RALRARIX.ISKN.Model.ISKNV2;
 using RALRARIX.ISKN.Model.Tables;
 using ArcGIS.Core.Data;
 using RALRARIX.ISKN.Properties;
@@ -28,7 +27,7 @@ namespace RALRARIX.ISKN.Model
             using (Table tb = workspace.OpenTable(Tables.Tables.OPSUB))
             {
                 TableDefinition df = tb.GetDefinition();
-                int fi = df.FindField(Tables.OPSUB.ID_D);
+                int fi = df.FindField(Tables.OPSUB.ID_DEANONYM);
                 bool jt = false;
                 if (fi == -1)
                     jt = true;

@@ -1,5 +1,4 @@
 using ArcGIS.Core.Data;
-using RALRARIX.ISKN.Model.ISKNV2;
 
 namespace RALRARIX.ISKN.Model
 {

@@ -1,6 +1,5 @@
 using RALRARIX.ISKN.Vfk;
 using RALRARIX.Pro.Components.Actions;
-using RALRARIX.Pro.Components.Python;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -146,7 +145,7 @@ namespace RALRARIX.ISKN.Python {
         protected override void ReportFromPython(object sender, DataReceivedEventArgs e) {
             if (!string.IsNullOrEmpty(e.Data) && statusProgress != null) {
                 if (int.TryParse(e.Data, out int progressResult))
-                    statusProgress.Report(new ActionProgress(progress: progressResult));
+                    statusProgress.Report(new ActionProgress(value: progressResult));
                 else
                     statusProgress.Report(new ActionProgress(protocolItem: new Pro.Components.Protocols.ProtocolItem(e.Data)));
             }

@@ -13,6 +13,10 @@ namespace RALRARIX.ISKN.Python
     {
         private string pythonExePath;
 
+        public PythonExecuter()
+        {
+        }
+
         public PythonExecuter(string pythonExe)
         {
             pythonExePath = pythonExe;
@@ -105,6 +109,13 @@ namespace RALRARIX.ISKN.Python
                 string error = pro.StandardError.ReadToEnd();
                 return error;
             }
+        }
+
+        /// <summary>
+        /// Receives one line the script printed.
+        /// </summary>
+        protected virtual void ReportFromPython(object sender, DataReceivedEventArgs e)
+        {
         }
 
         private void DeleteScript(string filePath)

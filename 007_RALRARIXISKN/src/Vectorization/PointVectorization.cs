@@ -1,10 +1,8 @@
 using RALRARIX.ISKN.Exceptions;
 using RALRARIX.ISKN.Geodatabase;
-using RALRARIX.ISKN.Geodatabase.Queries;
 using RALRARIX.ISKN.Geodatabase.Tables;
 using RALRARIX.ISKN.Parameters;
 using RALRARIX.ISKN.Properties;
-using RALRARIX.Pro.Components.Logging;
 using RALRARIX.Pro.Components.Protocols;
 using ArcGIS.Core.Data;
 using ArcGIS.Core.Geometry;

@@ -1,4 +1,3 @@
-using RALRARIX.Pro.Components.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using RALRARIX.ISKN.Geodatabase;
 using RALRARIX.ISKN.Geodatabase.Tables;
 using RALRARIX.ISKN.Parameters;
 using RALRARIX.Pro.Components.Protocols;
-using ArcGIS.Core.CIM;
 using ArcGIS.Core.Data;
 using ArcGIS.Core.Geometry;
 using ArcGIS.Desktop.Framework.Threading.Tasks;

@@ -1,5 +1,4 @@
 using RALRARIX.ISKN.Geodatabase.Tables;
-using ArcGIS.Core.CIM;
 using ArcGIS.Core.Data;
 using ArcGIS.Core.Geometry;
 using System;

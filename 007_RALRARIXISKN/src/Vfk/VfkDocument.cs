@@ -15,7 +15,7 @@ namespace RALRARIX.ISKN.Vfk
     /// Only the parsed sentences are serialized; path and names are rebuilt from the file.
     /// </summary>
     [JsonObject]
-    public class VfkDocument : IEnumerable
+    public class VfkDocument : IEnumerable<VfkSentence>
     {
         [JsonProperty]
         private IList<VfkSentence> _sentences = null;
@@ -124,7 +124,9 @@ namespace RALRARIX.ISKN.Vfk
         }
 
 
-        public IEnumerator GetEnumerator()
+        IEnumerator IEnumerable.GetEnumerator() => this.GetEnumerator();
+
+        public IEnumerator<VfkSentence> GetEnumerator()
         {
             // A non-empty loaded list is enumerated from memory; otherwise the file is streamed
             // again.

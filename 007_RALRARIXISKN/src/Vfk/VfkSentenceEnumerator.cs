@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -9,7 +10,7 @@ namespace RALRARIX.ISKN.Vfk
     /// <summary>
     /// Reads the body one logical sentence at a time, joining continued lines.
     /// </summary>
-    public class VfkSentenceEnumerator : IEnumerator
+    public class VfkSentenceEnumerator : IEnumerator<VfkSentence>
     {
         private VfkSentence _current;
         private StreamReader _reader;
@@ -39,6 +40,11 @@ namespace RALRARIX.ISKN.Vfk
                 return false;
             }
             else return true;
+        }
+
+        public void Dispose()
+        {
+            this._reader.Dispose();
         }
 
         public void Reset()
