@@ -62,6 +62,9 @@ public class TIdentification
   public const int ParLayerIndex = 0;
   public const int BudLayerIndex = 1;
   public const int DeboLayerIndex = 2;
+
+  public enum TableOrder { katTab_par = ParTableIndex, ouvTab_obce = ObceTableIndex, ouvTab_okresy = OkresyTableIndex,
+    ouvTab_nkraje = KrajeTableIndex, katTab_tel = TelTableIndex, ciselDefTab_typ_prav_vzt = TypPravTableIndex }
 	
 	public const string XMLTablesElementName = "Tables";
   public const string XMLRelationshipsElementName = "Relationships";

@@ -18,6 +18,8 @@ using RALRARIX.RALRARIXSystem;
 using RALRARIX.ISKNLib;
 using RALRARIX.ISKNLib.Geodatabase;
 using System.Xml;
+using Path = System.IO.Path;
+using Point = System.Drawing.Point;
 
 namespace RALRARIX.ISKNView
 {
@@ -1626,7 +1628,7 @@ namespace RALRARIX.ISKNView
 					if (_Identification.LayerExists(
 						((TBaseTable)_Identification.Layer(0).FClass).Name))
 					{
-						this.Search(new TParFeatureInfo(_Identification, null,
+						this.Search(new TParFeatureInfo(_Identification, (IRow)null,
 							_Identification.Layer(0)));
 					}
 
@@ -1636,7 +1638,7 @@ namespace RALRARIX.ISKNView
                     else
                     {
                         ((_Identification.Layer(2) as TIdentificationMultiLayerDef)).SetSource(0);
-                        this.Search(new TParFeatureInfo(_Identification, null,
+                        this.Search(new TParFeatureInfo(_Identification, (IRow)null,
                             _Identification.Layer(2)));
                     }                        
                         //FID-5201-konec
@@ -1649,7 +1651,7 @@ namespace RALRARIX.ISKNView
 					if (_Identification.LayerExists(
 						((TBaseTable)_Identification.Layer(1).FClass).Name))
 					{
-						this.Search(new TBudFeatureInfo(_Identification, null,
+						this.Search(new TBudFeatureInfo(_Identification, (IRow)null,
 							_Identification.Layer(1)));
 					}
 					else
@@ -1660,7 +1662,7 @@ namespace RALRARIX.ISKNView
 						(_Identification.Layer(2) as 
 							TIdentificationMultiLayerDef).SetSource(1);
 						//
-						this.Search(new TBudFeatureInfo(_Identification, null,
+						this.Search(new TBudFeatureInfo(_Identification, (IRow)null,
 							_Identification.Layer(2)));
 					}                    
 				}

@@ -69,6 +69,11 @@ namespace RALRARIX.ISKNView
     #region Public Members
 
         #region Override members
+        public override void OnCreate(object hook)
+        {
+          _Application = (IApplication)hook;
+        }
+
         public override int Cursor
         {
           get

@@ -5,7 +5,6 @@ using System.Configuration.Install;
 using System.Xml;
 using System.Xml.Xsl;
 using ESRI.ArcGIS.ArcMapUI;
-using ESRI.ArcGIS.CatalogUI;
 using ESRI.ArcGIS.Catalog;
 
 using RALRARIX.ISKNLib.Geodatabase;

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using ESRI.ArcGIS.SystemUI;
 using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.ADF.CATIDs;
-using RALRARIX.System;
 using RALRARIX.ISKNLib;
 
 namespace RALRARIX.ISKNView

@@ -11,6 +11,8 @@ namespace ESRI.ArcGIS.DataSourcesGDB
         public IWorkspaceName Create(string path, string Name, IPropertySet ConnectionProperties, int hWnd) =>
             WorkspaceName.Create(path, Name, ".mdb");
 
+        public IWorkspace OpenFromFile(string fileName, int hWnd) => (IWorkspace)new WorkspaceName(fileName).Open();
+
         public IWorkspace Open(IPropertySet ConnectionProperties, int hWnd) =>
             WorkspaceName.Open(ConnectionProperties, esriWorkspaceType.esriLocalDatabaseWorkspace);
     }
@@ -19,6 +21,8 @@ namespace ESRI.ArcGIS.DataSourcesGDB
     {
         public IWorkspaceName Create(string path, string Name, IPropertySet ConnectionProperties, int hWnd) =>
             WorkspaceName.Create(path, Name, ".gdb");
+
+        public IWorkspace OpenFromFile(string fileName, int hWnd) => (IWorkspace)new WorkspaceName(fileName).Open();
 
         public IWorkspace Open(IPropertySet ConnectionProperties, int hWnd) =>
             WorkspaceName.Open(ConnectionProperties, esriWorkspaceType.esriLocalDatabaseWorkspace);
@@ -29,6 +33,9 @@ namespace ESRI.ArcGIS.DataSourcesGDB
     {
         public IWorkspaceName Create(string path, string Name, IPropertySet ConnectionProperties, int hWnd) =>
             throw new System.Runtime.InteropServices.COMException("A server geodatabase is not created through a connection file here.");
+
+        public IWorkspace OpenFromFile(string fileName, int hWnd) =>
+            throw new System.Runtime.InteropServices.COMException("A server geodatabase is not opened through a connection file here.");
 
         public IWorkspace Open(IPropertySet ConnectionProperties, int hWnd) =>
             WorkspaceName.Open(ConnectionProperties, esriWorkspaceType.esriRemoteDatabaseWorkspace);

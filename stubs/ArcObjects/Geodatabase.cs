@@ -13,7 +13,7 @@ using Stubs.Gdb;
 
 namespace ESRI.ArcGIS.Geodatabase
 {
-    public enum esriDatasetType { esriDTFeatureClass, esriDTTable, esriDTRelationshipClass }
+    public enum esriDatasetType { esriDTFeatureClass, esriDTTable, esriDTRelationshipClass, esriDTAny }
 
     public enum esriFieldType
     {
@@ -51,6 +51,7 @@ namespace ESRI.ArcGIS.Geodatabase
     {
         IWorkspaceName Create(string path, string Name, IPropertySet ConnectionProperties, int hWnd);
         IWorkspace Open(IPropertySet ConnectionProperties, int hWnd);
+        IWorkspace OpenFromFile(string fileName, int hWnd);
     }
 
     public interface IFeatureWorkspace
@@ -124,6 +125,7 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IEnumDatasetName
     {
         IDatasetName Next();
+        void Reset();
     }
 
     public interface IClass
@@ -164,11 +166,13 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IRow : IRowBuffer
     {
         void Store();
+        ITable Table { get; }
     }
 
     public interface ICursor
     {
         IRow NextRow();
+        int FindField(string Name);
     }
 
     public interface IQueryFilter
@@ -503,6 +507,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         private IEnumerable<string> Names(esriDatasetType type) =>
             type == esriDatasetType.esriDTRelationshipClass ? Db.RelationshipNames()
+            : type == esriDatasetType.esriDTAny ? Db.DatasetNames()
             : Db.DatasetNames(type == esriDatasetType.esriDTFeatureClass ? "FeatureClass" : "Table");
 
         public string PathName => Db.Path;
@@ -654,12 +659,14 @@ namespace ESRI.ArcGIS.Geodatabase
                         object raw = f.Type == GdbFieldType.OID ? r.GetValue(0) : r[f.Name];
                         values[i] = raw is DBNull ? DBNull.Value : GdbDatabase.FromDb(raw, f.Type) ?? DBNull.Value;
                     }
-                    rows.Add(new GdbRow(this, r.GetInt64(0), values));
+                    rows.Add(NewRow(r.GetInt64(0), values));
                 }
-            return (ICursor)new GdbCursor(rows);
+            return (ICursor)new GdbCursor(rows, fields);
         });
 
-        public IRow CreateRow() => new GdbRow(this, null, Enumerable.Repeat((object)DBNull.Value, Fields.FieldCount).ToArray());
+        public IRow CreateRow() => NewRow(null, Enumerable.Repeat((object)DBNull.Value, Fields.FieldCount).ToArray());
+
+        internal virtual GdbRow NewRow(long? oid, object[] values) => new GdbRow(this, oid, values);
 
         /// <summary>Writes a row: inserts a new one (and gives it its object id) or updates a stored one.</summary>
         internal long Store(long? oid, object[] values)
@@ -721,6 +728,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         public string ShapeFieldName => Ds.ShapeFieldName;
         public esriGeometryType ShapeType => Gdbx.GeometryType(Ds.GeometryType);
+        internal override GdbRow NewRow(long? oid, object[] values) => new GdbFeature(this, oid, values);
     }
 
     internal class GdbRow : IRow
@@ -737,6 +745,7 @@ namespace ESRI.ArcGIS.Geodatabase
         }
 
         public IFields Fields => _table.Fields;
+        public ITable Table => _table;
 
         public object get_Value(int Index) =>
             Fields.get_Field(Index).Type == esriFieldType.esriFieldTypeOID ? (_oid == null ? (object)DBNull.Value : (int)_oid.Value) : _values[Index];
@@ -781,10 +790,12 @@ namespace ESRI.ArcGIS.Geodatabase
     internal class GdbCursor : ICursor
     {
         private readonly List<IRow> _rows;
+        private readonly IFields _fields;
         private int _next;
 
-        public GdbCursor(List<IRow> rows) { _rows = rows; }
+        public GdbCursor(List<IRow> rows, IFields fields) { _rows = rows; _fields = fields; }
         public IRow NextRow() => _next < _rows.Count ? _rows[_next++] : null;
+        public int FindField(string Name) => _fields.FindField(Name);
     }
 
     internal class GdbRelationshipClass : IRelationshipClass, IDataset
@@ -836,6 +847,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         public EnumDatasetName(List<IDatasetName> items) { _items = items; }
         public IDatasetName Next() => _next < _items.Count ? _items[_next++] : null;
+        public void Reset() => _next = 0;
     }
 
     #endregion
