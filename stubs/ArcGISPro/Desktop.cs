@@ -70,7 +70,9 @@ namespace ArcGIS.Desktop.Framework.Threading.Tasks
                 try { return Task.FromResult(function()); }
                 catch (Exception e) { return Task.FromException<T>(e); }
             }
-            return Task.Factory.StartNew(function, CancellationToken.None, creationOptions & ~TaskCreationOptions.LongRunning, Scheduler);
+            // The work item does not see the main thread's scheduler as its current one: a task it
+            // awaits while blocking the thread (GetAwaiter().GetResult()) completes elsewhere.
+            return Task.Factory.StartNew(function, CancellationToken.None, (creationOptions & ~TaskCreationOptions.LongRunning) | TaskCreationOptions.HideScheduler, Scheduler);
         }
 
         public static Task Run(Func<Task> function) => Run<Task>(function).Unwrap();

@@ -82,7 +82,7 @@ namespace RALRARIX.ISKN.Actions
                 using (ISKNWorkspace workspace = new ISKNWorkspace(WorkspacePath, string.Empty))
                 {
                     //Init wsdp proxy.
-                    string decryptedPw = StringSecurity.TryDecrypt(Config.DeanonymizeParams.WSDPPassword, "CRYPTO_KEY_PLACEHOLDER");
+                    string decryptedPw = StringSecurity.TryDecrypt(Config.DeanonymizeParams.WSDPPassword, Constants.ENCRYPTION_KEY);
                     ctiOsProxy = new CtiOsProxy(Config.DeanonymizeParams.WSDPName, decryptedPw,
                         new EndpointAddress(Config.DeanonymizeParams.WSDPServiceUrl));
 
@@ -480,7 +480,7 @@ namespace RALRARIX.ISKN.Actions
                         // counterparts.
                         var firstKeyValue = fieldIndexPairs.First();
                         fieldIndexPairs.Remove(firstKeyValue.Key);
-                        for (int i = 1; i < fieldIndexPairs.Count; i++)
+                        for (int i = 0; i < fieldIndexPairs.Count; i++)
                         {
                             otherFieldIndexPairs.Add(fieldIndexPairs.ElementAt(i).Key, fieldIndexPairs.ElementAt(i).Value);
                         }
@@ -1003,7 +1003,7 @@ namespace RALRARIX.ISKN.Actions
         {
             try
             {
-                string decryptedPw = StringSecurity.TryDecrypt(Config.DeanonymizeParams.WSDPPassword, "CRYPTO_KEY_PLACEHOLDER");
+                string decryptedPw = StringSecurity.TryDecrypt(Config.DeanonymizeParams.WSDPPassword, Constants.ENCRYPTION_KEY);
                 using (var proxy = new CtiOsProxy(Config.DeanonymizeParams.WSDPName, decryptedPw, new EndpointAddress(Config.DeanonymizeParams.WSDPServiceUrl)))
                 {
                     // Synchronous wait; the async variant below awaits instead.
@@ -1043,7 +1043,7 @@ namespace RALRARIX.ISKN.Actions
         {
             try
             {
-                string decryptedPw = StringSecurity.TryDecrypt(Config.DeanonymizeParams.WSDPPassword, "CRYPTO_KEY_PLACEHOLDER");
+                string decryptedPw = StringSecurity.TryDecrypt(Config.DeanonymizeParams.WSDPPassword, Constants.ENCRYPTION_KEY);
                 using (var test = new CtiOsProxy(Config.DeanonymizeParams.WSDPName, decryptedPw, new EndpointAddress(Config.DeanonymizeParams.WSDPServiceUrl)))
                 {
                     // The using block disposes the result even when the check below throws.
