@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using RALRARIX.ISKN.ImportAddIn.Source;
 using RALRARIX.ISKN.ImportAddIn.ViewModels;
 
 namespace RALRARIX.ISKN.ImportAddIn

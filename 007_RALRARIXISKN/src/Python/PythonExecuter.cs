@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using Microsoft.Win32;
+using RALRARIX.ISKN.Exceptions;
+using RALRARIX.ISKN.Properties;
 
 namespace RALRARIX.ISKN.Python
 {
@@ -13,8 +16,36 @@ namespace RALRARIX.ISKN.Python
     {
         private string pythonExePath;
 
-        public PythonExecuter()
+        /// <summary>
+        /// Environment variable naming ArcGIS Pro's install folder where the registry is not available.
+        /// </summary>
+        public const string ProInstallDirVariable = "ARCGISPRO_INSTALLDIR";
+
+        /// <summary>
+        /// Runs scripts with ArcGIS Pro's Python (arcgispro-py3 under Pro's install folder).
+        /// </summary>
+        public PythonExecuter() : this(FindProPython())
         {
+        }
+
+        /// <summary>
+        /// Pro's install folder is read from the registry on Windows, elsewhere from
+        /// <see cref="ProInstallDirVariable"/>.
+        /// </summary>
+        private static string FindProPython()
+        {
+            string installDir = Environment.GetEnvironmentVariable(ProInstallDirVariable);
+            if (OperatingSystem.IsWindows())
+            {
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\ESRI\ArcGISPro"))
+                {
+                    if (key == null) throw new ISKNException(Resources.ERR_PRO_NOT_FOUND);
+                    if (key.GetValue("Version") == null) throw new ISKNException(Resources.ERR_PRO_VERSION_MISSING);
+                    installDir = key.GetValue("InstallDir") as string;
+                }
+            }
+            if (string.IsNullOrEmpty(installDir)) throw new ISKNException(Resources.ERR_PRO_INSTALL_DIR_MISSING);
+            return Path.Combine(installDir, "bin", "Python", "envs", "arcgispro-py3", "python.exe");
         }
 
         public PythonExecuter(string pythonExe)
@@ -78,6 +109,8 @@ namespace RALRARIX.ISKN.Python
         /// <param name="script">Kód skriptu</param>
         private void WriteScript(string filePath, string script)
         {
+            // The Temp folder may not exist yet (outside Windows it is not made for the user).
+            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
             using (StreamWriter sw = new StreamWriter(filePath))
             {
                 sw.WriteLine(script);
@@ -97,16 +130,21 @@ namespace RALRARIX.ISKN.Python
             proc.Arguments = String.Format(@"""{0}""", cmd);
             proc.UseShellExecute = false;
             proc.CreateNoWindow = false;
-            proc.RedirectStandardOutput = false;
+            proc.RedirectStandardOutput = true;
             proc.RedirectStandardError = true;
             // Error output is decoded as code page 1250, so other encodings may be garbled.
             proc.StandardErrorEncoding = Encoding.GetEncoding(1250);
+            proc.StandardOutputEncoding = proc.StandardErrorEncoding;
 
             using (Process pro = Process.Start(proc))
             {
-                // Standard output is not redirected, so reading only standard error to the end
-                // cannot deadlock on a full output pipe.
+                // Standard output is read line by line in the background into ReportFromPython,
+                // so reading standard error to the end cannot deadlock on a full output pipe.
+                pro.OutputDataReceived += ReportFromPython;
+                pro.BeginOutputReadLine();
                 string error = pro.StandardError.ReadToEnd();
+                // Waits for the last printed line as well as for the exit.
+                pro.WaitForExit();
                 return error;
             }
         }

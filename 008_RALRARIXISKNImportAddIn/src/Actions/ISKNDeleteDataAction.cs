@@ -46,7 +46,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
             {
                 try
                 {
-                    Report(Resources.STATUS_LOADING_TEMPLATE, ProtocolItemSeverity.Processing);
+                    Report(Resources.STATUS_LOADING_TEMPLATE, ProtocolItemSeverity.Information);
 
                     // Template must be assigned before the action starts. Load failures are
                     // reported and rethrown, so no data is touched when the template cannot be
@@ -86,7 +86,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                                 totalCount += 1;
                         }
 
-                        Report(new ActionProgress(maximum: totalCount));
+                        Report(new ActionProgress(maxValue: totalCount));
 
                         foreach (var t in Template)
                         {
@@ -99,7 +99,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                                 // progress so the bar reaches its maximum.
                                 if (t.Name != ISKNWorkspaceMetadata.Name)
                                 {
-                                    Report(string.Format(Resources.STATUS_DELETING_DATA, t.Name), ProtocolItemSeverity.Processing);
+                                    Report(string.Format(Resources.STATUS_DELETING_DATA, t.Name), ProtocolItemSeverity.Information);
 
                                     int count;
                                     if (t.VfkBlockType == 'B')
@@ -110,14 +110,14 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                                     // The summary records the truncate count as deleted.
                                     // Protocol.TotalDeletedCount in the final message is assumed
                                     // to sum these entries.
-                                    Report(new ActionProgress(protocolItem: new SummaryProtocolItem(string.Format(Resources.STATUS_DELETING_DONE, t.Name, count), ProtocolItemSeverity.Processing, t.Name, existing: 0, removed: 0, deleted: count, imported: 0)));
+                                    Report(new ActionProgress(protocolItem: new SummaryProtocolItem(string.Format(Resources.STATUS_DELETING_DONE, t.Name, count), ProtocolItemSeverity.Information, t.Name, inserted: 0, updated: 0, deleted: count, errors: 0)));
                                 }
 
-                                Report(new ActionProgress(step: 1));
+                                Report(new ActionProgress(value: 1));
                             }
                         }
 
-                        Report(string.Format(Resources.STATUS_DELETE_FINISHED, Protocol.TotalDeletedCount), ProtocolItemSeverity.Processing);
+                        Report(string.Format(Resources.STATUS_DELETE_FINISHED, Protocol.TotalDeletedCount), ProtocolItemSeverity.Information);
                     }
                 }
                 catch (OperationCanceledException)

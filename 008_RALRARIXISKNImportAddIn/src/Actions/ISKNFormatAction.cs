@@ -1,5 +1,4 @@
 using ArcGIS.Core.Data;
-using ArcGIS.Core.Geometry;
 using ArcGIS.Core.Licensing;
 using ArcGIS.Core.Threading.Tasks;
 using ArcGIS.Desktop.Framework.Contracts;
@@ -11,7 +10,6 @@ using RALRARIX.ISKN.Geodatabase.Tables;
 using RALRARIX.ISKN.Parameters;
 using RALRARIX.ISKN.Properties;
 using RALRARIX.ISKN.Vectorization;
-using RALRARIX.ISKN.Vectorization.TopologyCheck;
 using RALRARIX.ISKN.Vfk;
 using RALRARIX.Pro.Components.Actions;
 using RALRARIX.Pro.Components.Geodatabase;
@@ -130,7 +128,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                             counterOfFeatureclasses++;
                     }
 
-                    Report(new ActionProgress(progressMax: counterOfTables));
+                    Report(new ActionProgress(maxValue: counterOfTables));
 
                     //============= Blok pro vytvareni domén
 
@@ -172,7 +170,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                                 if (!domainsAndDomainValues.ContainsKey(lastBlock!))
                                     domainsAndDomainValues.Add(lastBlock!, new Dictionary<object, string>());
                             }
-                            Report(new ActionProgress(progressValue: 1));
+                            Report(new ActionProgress(value: 1));
                             continue;
                         }
 
@@ -200,8 +198,8 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
 
 
                     // Progress is reset and resized for the table and feature-class phase.
-                    Report(new ActionProgress(progressValue: 0));
-                    Report(new ActionProgress(progressMax: counterOfFeatureclasses));
+                    Report(new ActionProgress(value: 0));
+                    Report(new ActionProgress(maxValue: counterOfFeatureclasses));
 
 
                     //============ vytvoření tabulek a tříd objektů
@@ -221,7 +219,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                                 Report(string.Format(Resources.STATUS_CREATING, sentence.Name));
                                 iskn_workspace.CreateTable(sentence as VfkBlockSentence);
                             }
-                            Report(new ActionProgress(progressValue: 1));
+                            Report(new ActionProgress(value: 1));
                         }
                         else if (sentence.VfkBlockType == 'F')
                         {
@@ -230,12 +228,12 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                                 Report(string.Format(Resources.STATUS_CREATING, sentence.Name));
                                 iskn_workspace.CreateFeatureClass(sentence as VfkFeatureBlockSentence);
                             }
-                            Report(new ActionProgress(progressValue: 1));
+                            Report(new ActionProgress(value: 1));
                         }
                     }
 
                     // Resetovat počet pro tisk indexů
-                    Report(new ActionProgress(progressValue: 0));
+                    Report(new ActionProgress(value: 0));
 
                     if (ArcGIS.Core.Licensing.LicenseInformation.Level == LicenseLevels.Basic)
                         Report(Resources.MSG_CREATING_ATT_INDEXES);
@@ -383,7 +381,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
 
                             // Progress advances for skipped sentences too, keeping it in step with
                             // the 'D' count taken earlier.
-                            Report(new ActionProgress(progressValue: 1));
+                            Report(new ActionProgress(value: 1));
                         }
                     }
 

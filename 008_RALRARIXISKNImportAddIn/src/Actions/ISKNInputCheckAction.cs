@@ -1,5 +1,4 @@
 using ArcGIS.Core.Data;
-using ArcGIS.Core.Geometry;
 using ArcGIS.Core.Licensing;
 using ArcGIS.Core.Threading.Tasks;
 using ArcGIS.Desktop.Framework.Threading.Tasks;
@@ -10,7 +9,6 @@ using RALRARIX.ISKN.Geodatabase.Tables;
 using RALRARIX.ISKN.Parameters;
 using RALRARIX.ISKN.Properties;
 using RALRARIX.ISKN.Vectorization;
-using RALRARIX.ISKN.Vectorization.TopologyCheck;
 using RALRARIX.ISKN.Vfk;
 using RALRARIX.Pro.Components.Actions;
 using RALRARIX.Pro.Components.Geodatabase;
@@ -175,7 +173,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
 
                 List<string> missingTables = new List<string>();
 
-                Report(new ActionProgress(progressMax: Template!.SentenceCount));
+                Report(new ActionProgress(maxValue: Template!.SentenceCount));
 
                 //kontrola kompletnosti tabulek a tříd objektů
                 foreach (VfkSentence sentence in Template!)
@@ -220,7 +218,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                             break;
                     }
 
-                    Report(new ActionProgress(progressValue: 1));
+                    Report(new ActionProgress(value: 1));
                 }
 
                 Report(Resources.STATUS_CHECKING_DM_DONE);
@@ -291,8 +289,8 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                     }
                 }
 
-                Report(new ActionProgress(progressValue: 0));
-                Report(new ActionProgress(progressMax: ISKNTables.Count));
+                Report(new ActionProgress(value: 0));
+                Report(new ActionProgress(maxValue: ISKNTables.Count));
 
                 bool containsData = false;
                 foreach (string tableName in ISKNTables)
@@ -309,12 +307,12 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                             break;
                         }
                     }
-                    Report(new ActionProgress(progressValue: 1));
+                    Report(new ActionProgress(value: 1));
                 }
                 // After an early break, progress is advanced by the remainder so the bar still
                 // ends full.
                 if (ProgressMaxValue - ProgressValue != 0)
-                    Report(new ActionProgress(progressValue: ProgressMaxValue - ProgressValue));
+                    Report(new ActionProgress(value: ProgressMaxValue - ProgressValue));
 
                 // reportovani vysledku kontroly
                 if (containsData)

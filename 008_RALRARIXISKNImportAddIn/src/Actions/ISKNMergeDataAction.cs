@@ -55,7 +55,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
 
                 try
                     {
-                    using (var workspace = new ISKNWorkspaceGP(WorkspacePath))
+                    using (var workspace = new ISKNWorkspaceGP(WorkspacePath, string.Empty))
                         {
                         this.Report(Resources.STATUS_MERGING);
 
@@ -70,7 +70,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                             if (sentence.VfkBlockType == 'B')
                                 total += 1;
                             }
-                        this.Report(new ActionProgress { ProgressMax = total });
+                        this.Report(new ActionProgress { MaxValue = total });
 
                         foreach (var sentence in Template)
                             {
@@ -96,14 +96,14 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
 
                                     this.Report(new ActionProgress
                                         {
-                                        Item = new SummaryProtocolItem(
+                                        ProtocolItem = new SummaryProtocolItem(
                                         string.Format(Resources.STATUS_MERGING_TABLE_DONE, sentence.Name, outputRows),
                                         ProtocolItemSeverity.Information,
                                         sentence.Name,
                                         outputRows),
                                         });
                                     }
-                                this.Report(new ActionProgress { ProgressValueIncr = 1 });
+                                this.Report(new ActionProgress { Value = 1 });
                                 }
                             }
 

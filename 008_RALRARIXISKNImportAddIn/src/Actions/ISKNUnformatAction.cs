@@ -8,7 +8,6 @@ using ArcGIS.Desktop.Core.Geoprocessing;
 using ArcGIS.Desktop.Framework.Threading.Tasks;
 using RALRARIX.Pro.Components.Actions;
 using RALRARIX.Pro.Components.Geodatabase;
-using RALRARIX.Pro.Components.Geoprocessing;
 using RALRARIX.Pro.Components.Protocols;
 using System;
 using System.Linq;
@@ -57,7 +56,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                     {
                     this.Report(Resources.STATUS_UNFORMATING);
 
-                    using (var workspace = new ISKNWorkspaceGP(WorkspacePath))
+                    using (var workspace = new ISKNWorkspaceGP(WorkspacePath, string.Empty))
                         {
                         var t = Token.Token;
                         t.ThrowIfCancellationRequested();
@@ -71,7 +70,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                             if (sentence.VfkBlockType == 'B' || sentence.VfkBlockType == 'C' || sentence.VfkBlockType == 'F')
                                 total += 1;
                             }
-                        this.Report(new ActionProgress { ProgressMax = total});
+                        this.Report(new ActionProgress { MaxValue = total});
 
                         // Domains are read once, before anything is deleted. Later lookups
                         // therefore see this list and do not see removals made during the loop.
@@ -102,7 +101,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                                     using (Table esriTable = workspace.OpenTable(sentence.Name))
                                         {
                                         workspace.Delete(esriTable);
-                                        this.Report(new ActionProgress() { ProgressValueIncr = 1 });
+                                        this.Report(new ActionProgress() { Value = 1 });
                                         }
                                     }
                                 }
@@ -115,7 +114,7 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                                     using (var featureClass = workspace.OpenFc(sentence.Name))
                                         {
                                         workspace.Delete(featureClass);
-                                        this.Report(new ActionProgress() { ProgressValueIncr = 1 });
+                                        this.Report(new ActionProgress() { Value = 1 });
                                         }
                                     }
                                 }

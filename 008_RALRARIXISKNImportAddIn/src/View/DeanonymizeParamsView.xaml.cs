@@ -1,6 +1,3 @@
-using RALRARIX.Pro.Components.View;
-using RALRARIX.Pro.Components.ViewModels;
-using ArcGIS.Desktop.Core;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

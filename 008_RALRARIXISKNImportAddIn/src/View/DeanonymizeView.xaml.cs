@@ -1,7 +1,3 @@
-using RALRARIX.ISKN.ImportAddIn.ViewModels;
-using ArcGIS.Core.Data;
-using ArcGIS.Desktop.Mapping;
-using System.Windows;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

@@ -1,10 +1,3 @@
-using RALRARIX.Pro.Components;
-using RALRARIX.Pro.Components.View;
-using RALRARIX.Pro.Components.ViewModels;
-using ArcGIS.Core.Data;
-using ArcGIS.Desktop.Core;
-using ArcGIS.Desktop.Mapping;
-using ArcGIS.Desktop.Mapping.Controls;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

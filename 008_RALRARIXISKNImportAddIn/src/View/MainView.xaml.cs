@@ -1,4 +1,3 @@
-using RALRARIX.ISKN.ImportAddIn.ViewModels;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

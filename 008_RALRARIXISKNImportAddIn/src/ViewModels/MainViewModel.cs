@@ -638,6 +638,23 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
         }
         private async System.Threading.Tasks.Task OnDeanonymizeExecute(object parameter)
         {
+            IsBusy = true;
+            try
+            {
+                var action = new ISKNDeanonymizeAction(Settings.GdbPath, Settings.Config)
+                {
+                    Template = new VfkDocument(Settings.SelectedTemplate.FilePath)
+                };
+
+                Process.Actions.Add(action);
+
+                CurrentView = ViewType.MainSettingsView;
+                await Process.ProcessActions();
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
         private bool CanDeanonymizeExecute()
         {

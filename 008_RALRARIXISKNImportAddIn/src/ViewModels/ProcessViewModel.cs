@@ -37,10 +37,10 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
 			{
 				// Sample data for the designer view only; it never appears at runtime.
 				var action = new ISKNAction(string.Empty, null) { Protocol = { ActionTitle = "Design Test" } };
-				action.Protocol.AddItem(new ProtocolItem("design 1", ProtocolItemSeverity.Informational));
-				action.Protocol.AddItem(new ProtocolItem("design 2", ProtocolItemSeverity.Informational));
-				action.Protocol.AddItem(new ProtocolItem("design 3", ProtocolItemSeverity.Informational));
-				action.Protocol.AddItem(new ProtocolItem("design 4", ProtocolItemSeverity.Informational));
+				action.Protocol.AddItem(new ProtocolItem("design 1", ProtocolItemSeverity.Information));
+				action.Protocol.AddItem(new ProtocolItem("design 2", ProtocolItemSeverity.Information));
+				action.Protocol.AddItem(new ProtocolItem("design 3", ProtocolItemSeverity.Information));
+				action.Protocol.AddItem(new ProtocolItem("design 4", ProtocolItemSeverity.Information));
 				Protocols.Add(action.Protocol);
 				Actions.Add(action);
 			}
@@ -174,7 +174,7 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
 			var param = parameter as ISKNAction;
 			// Only finished or cancelled actions may be closed, and not while another command is
 			// running.
-			if (param != null && (param.IsFinished || param.Status == ActionStatus.Cancelled) && !IsBusy)
+			if (param != null && (param.IsFinished || param.Status == ActionStatus.Skipped) && !IsBusy)
 				return true;
 			else
 				return false;
@@ -405,7 +405,7 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
 			{
 				// Runs the new actions one at a time in list order; actions already started,
 				// finished or skipped are passed over.
-				if (action.Status == ActionStatus.New && !await StartAction(action))
+				if (action.Status == ActionStatus.InQueue && !await StartAction(action))
 				{
 					// After the first action that fails, every action still New is skipped, so a
 					// later ProcessActions call will not start them.
@@ -413,7 +413,7 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
 					{
 						// there was an exception
 						// so cancel all remaining
-						if (nextAction.Status == ActionStatus.New)
+						if (nextAction.Status == ActionStatus.InQueue)
 							nextAction.SkipAction();
 					}
 					break;
@@ -428,7 +428,7 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
 			// failure does not stop the others, and each still adds its protocol.
 			foreach (var action in Actions)
 			{
-				if (action.Status == ActionStatus.New)
+				if (action.Status == ActionStatus.InQueue)
 				{
 					var task = StartBackgroundAction(action);
 					tasks.Add(task);

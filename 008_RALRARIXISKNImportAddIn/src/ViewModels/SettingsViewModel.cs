@@ -593,7 +593,7 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
                 {
                     // The password field is overwritten in place with its encrypted form before
                     // export, so the in-memory Config holds the encrypted value afterwards.
-                    Config.DeanonymizeParams.WSDPPassword = Pro.Components.Security.StringSecurity.TryEncrypt(Config.DeanonymizeParams.WSDPPassword, "ENCRYPTION_KEY_PLACEHOLDER");
+                    Config.DeanonymizeParams.WSDPPassword = Pro.Components.Security.StringSecurity.TryEncrypt(Config.DeanonymizeParams.WSDPPassword, Constants.ENCRYPTION_KEY);
                     ParametersLoader.ExportConfigToFile(dialog.FilePath, Config);
                 }    
             }
@@ -629,7 +629,7 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
                 if (File.Exists(fullPath))
                     File.Delete(fullPath);
 
-                Config.DeanonymizeParams.WSDPPassword = StringSecurity.TryEncrypt(Config.DeanonymizeParams.WSDPPassword, "ENCRYPTION_KEY_PLACEHOLDER");
+                Config.DeanonymizeParams.WSDPPassword = StringSecurity.TryEncrypt(Config.DeanonymizeParams.WSDPPassword, Constants.ENCRYPTION_KEY);
                 ParametersLoader.ExportConfigToFile(fullPath, Config);
                 MessageBox.Show(Resources.MSG_SAVE_SETTINGS_DONE, Resources.CAPTION_SAVE_SETTINGS, MessageBoxButton.OK, MessageBoxImage.Information);
             }

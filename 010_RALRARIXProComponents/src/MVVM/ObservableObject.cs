@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using System.Windows;
 
 namespace RALRARIX.Pro.Components.MVVM
 {
@@ -16,15 +15,16 @@ namespace RALRARIX.Pro.Components.MVVM
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Gets whether the object lives in a XAML designer rather than in the running add-in.
-        /// Not part of the saved settings.
+        /// Gets whether the object lives in a designer rather than in the running add-in: the
+        /// component model's usage mode, which a designer sets to design time. Not part of the
+        /// saved settings.
         /// </summary>
         [JsonIgnore]
         public bool IsDesignMode
         {
             get
             {
-                return DesignerProperties.GetIsInDesignMode(new DependencyObject());
+                return LicenseManager.UsageMode == LicenseUsageMode.Designtime;
             }
         }
 
