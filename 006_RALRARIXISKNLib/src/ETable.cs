@@ -185,20 +185,8 @@ namespace RALRARIX.ISKNLib
 			this._MoreDescription += TableNameMess(ATable);
 		}
 
-		public ETable(string Message, TBaseTable ATable, Exception InnerException)
-						: base(Message, InnerException)
-		{
-			this._MoreDescription += TableNameMess(ATable);
-		}
-
 		public ETable(string Message, string AMoreDescrition, TBaseTable ATable)
 						: base(Message, AMoreDescrition)
-		{
-			this._MoreDescription += TableNameMess(ATable);
-		}
-
-		public ETable(string Message, string AMoreDescrition, TBaseTable ATable, Exception InnerException)
-						: base(Message, AMoreDescrition, InnerException)
 		{
 			this._MoreDescription += TableNameMess(ATable);
 		}

@@ -147,8 +147,6 @@ namespace RALRARIX.ISKNView
         /// </remarks>
         public IApplication Application
         {
-          // Nothing shown assigns _Application, so these properties return null unless it is set
-          // elsewhere.
           get { return _Application; }
         }
 

@@ -17,13 +17,11 @@ namespace RALRARIX.ISKNView
     private System.Windows.Forms.Button OKButton;
     private System.Windows.Forms.Button StornoButton;
 
-    protected TIdentification _Identification;
     protected IWorkspace _Workspace;
 
     public TSettingsForm(TIdentification AIdentification)
     {
       InitializeComponent();
-      _Identification = AIdentification;
     }
 
     private void InitializeComponent()

@@ -105,11 +105,8 @@ namespace ArcGIS.Core.Data.DDL
     {
         readonly Geodatabase _gdb;
         readonly List<Action<GdbDatabase>> _operations = new List<Action<GdbDatabase>>();
-        readonly List<string> _errors = new List<string>();
 
         public SchemaBuilder(Geodatabase geodatabase) { _gdb = geodatabase; }
-
-        public IReadOnlyList<string> ErrorMessages => _errors;
 
         public void Create(TableDescription description) => _operations.Add(db =>
         {
@@ -142,7 +139,6 @@ namespace ArcGIS.Core.Data.DDL
 
         public bool Build()
         {
-            _errors.Clear();
             var tx = _gdb.InEdit ? null : _gdb.Db.BeginTransaction();
             try
             {
@@ -150,10 +146,9 @@ namespace ArcGIS.Core.Data.DDL
                 tx?.Commit();
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 if (tx?.Connection != null) tx.Rollback();
-                _errors.Add(e.Message);
                 return false;
             }
             finally

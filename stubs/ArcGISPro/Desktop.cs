@@ -173,10 +173,8 @@ namespace ArcGIS.Desktop.Framework.Contracts
     {
         protected DockPane() { }
 
-        public bool IsVisible { get; private set; }
-
-        /// <summary>Shows the pane.</summary>
-        public void Activate() => IsVisible = true;
+        /// <summary>Shows the pane; without windows there is nothing to show.</summary>
+        public void Activate() { }
     }
 }
 

@@ -27,7 +27,7 @@ namespace ESRI.ArcGIS.Catalog
     }
 
     /// <summary>Shows folders and file geodatabases (.gdb) and lets a file geodatabase be chosen.</summary>
-    public class GxFilterFileGeodatabasesClass : IGxObjectFilter
+    public abstract class GxFilterFileGeodatabasesClass : IGxObjectFilter
     {
         public virtual bool CanChooseObject(IGxObject @object, ref esriDoubleClickResult result)
         {
@@ -37,13 +37,9 @@ namespace ESRI.ArcGIS.Catalog
 
         public virtual bool CanDisplayObject(IGxObject @object) => @object is IGxFolder || IsFileGdb(@object);
 
-        public virtual bool CanSaveObject(IGxObject Location, string newObjectName, ref bool objectAlreadyExists)
-        {
-            objectAlreadyExists = false;
-            return newObjectName != null && newObjectName.EndsWith(".gdb", System.StringComparison.OrdinalIgnoreCase);
-        }
+        public abstract bool CanSaveObject(IGxObject Location, string newObjectName, ref bool objectAlreadyExists);
 
-        public virtual string Description => "File Geodatabases";
+        public abstract string Description { get; }
         public virtual string Name => "File Geodatabases";
 
         private static bool IsFileGdb(IGxObject o) =>

@@ -107,10 +107,9 @@ CREATE TABLE GDB_Relationships(Name TEXT PRIMARY KEY COLLATE NOCASE, Origin TEXT
         public GdbDataset GetDataset(string name)
         {
             GdbDataset ds = null;
-            using (var r = Query("SELECT Name, Kind, GeometryType, Wkid, AliasName, HasZ, HasM FROM GDB_Items WHERE Name=$p0", name))
+            using (var r = Query("SELECT Name, Kind, GeometryType, Wkid, AliasName FROM GDB_Items WHERE Name=$p0", name))
                 if (r.Read())
-                    ds = new GdbDataset { Name = r.GetString(0), Kind = Str(r, 1), GeometryType = Str(r, 2), Wkid = r.IsDBNull(3) ? 0 : r.GetInt32(3),
-                                          AliasName = Str(r, 4), HasZ = !r.IsDBNull(5) && r.GetInt64(5) != 0, HasM = !r.IsDBNull(6) && r.GetInt64(6) != 0 };
+                    ds = new GdbDataset { Name = r.GetString(0), Kind = Str(r, 1), GeometryType = Str(r, 2), Wkid = r.IsDBNull(3) ? 0 : r.GetInt32(3), AliasName = Str(r, 4) };
             if (ds == null) return null;
             using (var r = Query("SELECT Name, AliasName, Type, Length, Precision, Scale, Nullable, DomainName, DefaultValue FROM GDB_Fields WHERE TableName=$p0 ORDER BY Position", name))
                 while (r.Read())
@@ -132,7 +131,7 @@ CREATE TABLE GDB_Relationships(Name TEXT PRIMARY KEY COLLATE NOCASE, Origin TEXT
             using (var tx = OwnTransaction())
             {
                 Execute("CREATE TABLE " + Q(ds.Name) + " (" + string.Join(", ", fields.Select(ColumnSql)) + ")");
-                Execute("INSERT INTO GDB_Items VALUES ($p0,$p1,$p2,$p3,$p4,$p5,$p6)", ds.Name, ds.Kind ?? "Table", ds.GeometryType, ds.Wkid, ds.AliasName, ds.HasZ, ds.HasM);
+                Execute("INSERT INTO GDB_Items VALUES ($p0,$p1,$p2,$p3,$p4,0,0)", ds.Name, ds.Kind ?? "Table", ds.GeometryType, ds.Wkid, ds.AliasName);
                 for (int i = 0; i < fields.Count; i++) InsertFieldRow(ds.Name, i, fields[i]);
                 tx?.Commit();
             }
@@ -151,20 +150,6 @@ CREATE TABLE GDB_Relationships(Name TEXT PRIMARY KEY COLLATE NOCASE, Origin TEXT
             }
         }
 
-        public void RenameDataset(string oldName, string newName)
-        {
-            if (!this.Exists(oldName)) throw new GdbException("Dataset does not exist: " + oldName);
-            using (var tx = OwnTransaction())
-            {
-                Execute("ALTER TABLE " + Q(oldName) + " RENAME TO " + Q(newName));
-                Execute("UPDATE GDB_Items SET Name=$p1 WHERE Name=$p0", oldName, newName);
-                Execute("UPDATE GDB_Fields SET TableName=$p1 WHERE TableName=$p0", oldName, newName);
-                Execute("UPDATE GDB_Relationships SET Origin=$p1 WHERE Origin=$p0 COLLATE NOCASE", oldName, newName);
-                Execute("UPDATE GDB_Relationships SET Destination=$p1 WHERE Destination=$p0 COLLATE NOCASE", oldName, newName);
-                tx?.Commit();
-            }
-        }
-
         public void AddField(string dataset, GdbField f)
         {
             if (!this.Exists(dataset)) throw new GdbException("Dataset does not exist: " + dataset);
@@ -172,20 +157,6 @@ CREATE TABLE GDB_Relationships(Name TEXT PRIMARY KEY COLLATE NOCASE, Origin TEXT
             {
                 Execute("ALTER TABLE " + Q(dataset) + " ADD COLUMN " + ColumnSql(f));
                 InsertFieldRow(dataset, Convert.ToInt32(Scalar("SELECT IFNULL(MAX(Position)+1,0) FROM GDB_Fields WHERE TableName=$p0", dataset)), f);
-                tx?.Commit();
-            }
-        }
-
-        public void DeleteField(string dataset, string field)
-        {
-            using (var tx = OwnTransaction())
-            {
-                foreach (var ix in GetIndexes(dataset).Where(i => i.Fields.Any(c => string.Equals(c, field, StringComparison.OrdinalIgnoreCase))))
-                    Execute("DROP INDEX " + Q(ix.Name));
-                try { Execute("ALTER TABLE " + Q(dataset) + " DROP COLUMN " + Q(field)); }
-                catch (SqliteException e) { throw new GdbException("Cannot delete field " + field + " of " + dataset + ": " + e.Message, e); }
-                Execute("DELETE FROM GDB_Fields WHERE TableName=$p0 AND Name=$p1 COLLATE NOCASE", dataset, field);
-                Execute("UPDATE GDB_Fields SET Position=(SELECT COUNT(*) FROM GDB_Fields g WHERE g.TableName=GDB_Fields.TableName AND g.Position<GDB_Fields.Position) WHERE TableName=$p0", dataset);
                 tx?.Commit();
             }
         }
@@ -222,8 +193,8 @@ CREATE TABLE GDB_Relationships(Name TEXT PRIMARY KEY COLLATE NOCASE, Origin TEXT
         public GdbDomain GetDomain(string name)
         {
             GdbDomain d = null;
-            using (var r = Query("SELECT Name, Description, FieldType, DomainType FROM GDB_Domains WHERE Name=$p0", name))
-                if (r.Read()) d = new GdbDomain { Name = r.GetString(0), Description = Str(r, 1), FieldType = (GdbFieldType)Enum.Parse(typeof(GdbFieldType), r.GetString(2)), DomainType = Str(r, 3) };
+            using (var r = Query("SELECT Name, FieldType, DomainType FROM GDB_Domains WHERE Name=$p0", name))
+                if (r.Read()) d = new GdbDomain { Name = r.GetString(0), FieldType = (GdbFieldType)Enum.Parse(typeof(GdbFieldType), r.GetString(1)), DomainType = Str(r, 2) };
             if (d == null) return null;
             using (var r = Query("SELECT Code, CodeType, Name FROM GDB_DomainCodes WHERE DomainName=$p0 ORDER BY Position", name))
                 while (r.Read()) d.Codes.Add(new GdbCodedValue(CodeFromText(Str(r, 0), Str(r, 1)), Str(r, 2)));
@@ -235,7 +206,7 @@ CREATE TABLE GDB_Relationships(Name TEXT PRIMARY KEY COLLATE NOCASE, Origin TEXT
             using (var tx = OwnTransaction())
             {
                 DeleteDomain(d.Name);
-                Execute("INSERT INTO GDB_Domains VALUES ($p0,$p1,$p2,$p3)", d.Name, d.Description, d.FieldType.ToString(), d.DomainType ?? "CodedValue");
+                Execute("INSERT INTO GDB_Domains VALUES ($p0,NULL,$p1,$p2)", d.Name, d.FieldType.ToString(), d.DomainType ?? "CodedValue");
                 for (int i = 0; i < d.Codes.Count; i++)
                 {
                     var c = d.Codes[i].Code;
@@ -399,6 +370,7 @@ CREATE TABLE GDB_Relationships(Name TEXT PRIMARY KEY COLLATE NOCASE, Origin TEXT
                 default: type = "TEXT"; break;
             }
             var sql = Q(f.Name) + " " + type;
+            // SQLite takes no parameters in DDL: the default is written as a literal (strings quoted, ' doubled).
             var def = f.DefaultValue == null || f.DefaultValue is DBNull ? null : ToDb(f.DefaultValue);
             if (def is string s) sql += " DEFAULT '" + s.Replace("'", "''") + "'";
             else if (def != null) sql += " DEFAULT " + Convert.ToString(def, Inv);

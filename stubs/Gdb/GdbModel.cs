@@ -30,8 +30,6 @@ namespace Stubs.Gdb
         public string GeometryType;            // Point | Multipoint | Polyline | Polygon | null
         public int Wkid;
         public string AliasName;
-        public bool HasZ;
-        public bool HasM;
         public List<GdbField> Fields = new List<GdbField>();
 
         public string OidFieldName => Fields.Find(f => f.Type == GdbFieldType.OID)?.Name ?? "OBJECTID";
@@ -58,7 +56,6 @@ namespace Stubs.Gdb
     public class GdbDomain
     {
         public string Name;
-        public string Description;
         public GdbFieldType FieldType;
         public string DomainType = "CodedValue";
         public List<GdbCodedValue> Codes = new List<GdbCodedValue>();

@@ -151,8 +151,5 @@ namespace Stubs.Gdb
             double px = a[0] + t * dx - x, py = a[1] + t * dy - y;
             return Math.Sqrt(px * px + py * py);
         }
-
-        public bool Intersects(double xmin, double ymin, double xmax, double ymax) =>
-            !IsEmpty && XMin <= xmax && XMax >= xmin && YMin <= ymax && YMax >= ymin;
     }
 }

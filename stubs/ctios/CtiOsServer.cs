@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http.Headers;
-using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
@@ -15,7 +14,10 @@ using System.Threading.Tasks;
 using System.Xml;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
@@ -71,20 +73,19 @@ namespace Stubs.CtiOs
                 throw new FileNotFoundException("No certificate in '" + certDir + "': run stubs/ctios/trust-ca.sh (as root) first.", crt);
             var pem = X509Certificate2.CreateFromPemFile(crt, key);
             var cert = new X509Certificate2(pem.Export(X509ContentType.Pkcs12));
-            if (port == 0)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.ClearProviders();
-            builder.WebHost.ConfigureKestrel(k => k.ListenLocalhost(port, l => l.UseHttps(cert)));
+            // Kestrel picks a free port only on an address, not on "localhost": port 0 listens on 127.0.0.1.
+            builder.WebHost.ConfigureKestrel(k =>
+            {
+                if (port == 0) k.Listen(IPAddress.Loopback, 0, l => l.UseHttps(cert));
+                else k.ListenLocalhost(port, l => l.UseHttps(cert));
+            });
             server._app = builder.Build();
             server._app.Run(server.Handle);
             if (!server._app.StartAsync().Wait(TimeSpan.FromSeconds(30))) throw new TimeoutException("The ctiOS stand-in did not start.");
-            server.Url = "https://localhost:" + port + "/ws/ctios/2.8/ctios";
+            var addresses = server._app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses;
+            server.Url = "https://localhost:" + new Uri(addresses.First()).Port + "/ws/ctios/2.8/ctios";
             return server;
         }
 

@@ -7,8 +7,6 @@ namespace RALRARIX.ISKNLib.Vfk
 	/// </summary>
 	public class EDocField : EElement
 	{
-		protected VfkField _Field;
-
 		/// <summary>
 		/// konstruktor
 		/// </summary>
@@ -30,12 +28,9 @@ namespace RALRARIX.ISKNLib.Vfk
 		public EDocField(string Message, string AMoreDescrition, VfkField AField, uint iSentenceNum, uint iFileLineNum)
 			: base(Message, AMoreDescrition, AField.Element, iSentenceNum, iFileLineNum)
 		{
-			_Field = AField;
 			StringWriter AMess = new StringWriter();
 			AMess.WriteLine("Název pole : '" + AField.Name + "'");
 			_MoreDescription += AMess.ToString();
 		}
-
-		public VfkField Field { get { return _Field; } }
 	}
 }

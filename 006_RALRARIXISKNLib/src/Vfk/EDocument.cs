@@ -1,18 +1,13 @@
-using System;
-using System.IO;
-
 namespace RALRARIX.ISKNLib.Vfk
 {
 	/// <summary>
 	/// vyjimka struktury dokumentu VFK (veta, ktera neni na svem miste nebo ji nelze precist);
-	/// nese poradi vety, cislo radku a pozici v datovem souboru
+	/// nese cislo radku a pozici v datovem souboru
 	/// </summary>
 	public class EDocument : EISKNError
 	{
-		protected uint _SentenceNum;
 		protected uint _LineNum;
 		protected long _FilePos;
-		protected string _Sentence;
 
 		/// <summary>
 		/// konstruktor
@@ -37,16 +32,9 @@ namespace RALRARIX.ISKNLib.Vfk
 		public EDocument(string Message, string AMoreDescrition, uint iSentenceNum, uint iFileLineNum, long iFilePos, string sSentence)
 			: base(Message, AMoreDescrition)
 		{
-			_SentenceNum = iSentenceNum;
 			_LineNum = iFileLineNum;
 			_FilePos = iFilePos;
-			_Sentence = sSentence;
 		}
-
-		public uint SentenceNum { get { return _SentenceNum; } }
-		public uint LineNum { get { return _LineNum; } }
-		public long FilePos { get { return _FilePos; } }
-		public string Sentence { get { return _Sentence; } }
 
 		/// <summary>
 		/// Zapise vyjimku do protokolu a doplni cislo radku a pozici v souboru.

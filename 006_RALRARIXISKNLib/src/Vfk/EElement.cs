@@ -9,7 +9,6 @@ namespace RALRARIX.ISKNLib.Vfk
 	public class EElement : EISKNError
 	{
 		protected VfkElement _Element;
-		protected uint _SentenceNum;
 		protected uint _LineNum;
 
 		/// <summary>
@@ -71,17 +70,12 @@ namespace RALRARIX.ISKNLib.Vfk
 		private void Init(VfkElement AElement, uint iSentenceNum, uint iFileLineNum)
 		{
 			_Element = AElement;
-			_SentenceNum = iSentenceNum;
 			_LineNum = iFileLineNum;
 			// vlozeni informace o prvku (jako ETable pripojuje nazev tabulky)
 			StringWriter AMess = new StringWriter();
 			AMess.WriteLine("Název elementu : '" + AElement.Caption + "'");
 			_MoreDescription += AMess.ToString();
 		}
-
-		public VfkElement Element { get { return _Element; } }
-		public uint SentenceNum { get { return _SentenceNum; } }
-		public uint LineNum { get { return _LineNum; } }
 
 		/// <summary>
 		/// Zapise vyjimku do protokolu a doplni cislo radku a pozici prvku v souboru.

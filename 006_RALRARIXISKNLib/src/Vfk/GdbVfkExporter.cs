@@ -25,15 +25,10 @@ namespace RALRARIX.ISKNLib.Vfk
       this.ExportSettings = new VfkExportSettings();
     }
 
-    public IWorkspace Workspace
-    {
-      get { return workspace; }
-    }
-
     /// <summary>
     /// CorrectMistypedDates is used when values are written.
     /// </summary>
-    public VfkExportSettings ExportSettings { get; set; }
+    public VfkExportSettings ExportSettings { get; }
 
     public ResultProtocol ResultProtocol
     {

@@ -7,7 +7,7 @@ using RALRARIX.ISKNLib.Settings;
 namespace RALRARIX.ISKNLib.Vfk
 {
 	/// <summary>
-	/// Dokument VFK načtený celý do paměti: hlavička a prvky (bloky s jejich řádky, relace).
+	/// Dokument VFK načtený celý do paměti: prvky za hlavičkou (bloky s jejich řádky, relace).
 	/// Čte se přes VfkReader a LoadChildren prvků, poprvé když jsou prvky potřeba.
 	/// </summary>
 	public class VfkDocument
@@ -15,7 +15,6 @@ namespace RALRARIX.ISKNLib.Vfk
 		private string _fileName;
 		private Encoding _encoding;
 		private NumberFormatInfo _numberFormat;
-		private VfkHeader _header;
 		private VfkElement[] _elements;
 
 		/// <summary>
@@ -35,22 +34,6 @@ namespace RALRARIX.ISKNLib.Vfk
 		/// Nastavení exportu; FormatZeroStringtoNull určuje, zda se prázdný text čte jako null.
 		/// </summary>
 		public VfkExportSettings ExportSettings { get; set; }
-
-		public string FileName { get { return _fileName; } }
-
-		public Encoding Encoding { get { return _encoding; } }
-
-		/// <summary>
-		/// Hlavička dokumentu.
-		/// </summary>
-		public VfkHeader Header
-		{
-			get
-			{
-				Load();
-				return _header;
-			}
-		}
 
 		/// <summary>
 		/// Prvky dokumentu za hlavičkou v pořadí souboru; bloky mají načtené své řádky (Children).
@@ -134,7 +117,6 @@ namespace RALRARIX.ISKNLib.Vfk
 						reader.Read();
 					}
 				}
-				_header = header;
 				_elements = (VfkElement[])elements.ToArray(typeof(VfkElement));
 			}
 		}

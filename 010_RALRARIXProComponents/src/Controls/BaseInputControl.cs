@@ -16,31 +16,12 @@ namespace RALRARIX.Pro.Components.Controls
             typeof(bool),
             typeof(BaseInputControl), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
-        /// <summary>
-        /// Raised for IsEnteredInternal and IsValidInternal, which the control template shows.
-        /// </summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
         public bool IsValid
         {
             get { return (bool)GetValue(IsValidProperty); }
             set { SetValue(IsValidProperty, value); }
-        }
-
-        /// <summary>
-        /// Gets whether a value is entered, checked anew on every read.
-        /// </summary>
-        public bool IsEnteredInternal
-        {
-            get { return CheckIfEntered(); }
-        }
-
-        /// <summary>
-        /// Gets whether the value is valid, checked anew on every read.
-        /// </summary>
-        public bool IsValidInternal
-        {
-            get { return CheckIfIsValid(); }
         }
 
         protected abstract bool CheckIfEntered();

@@ -30,11 +30,13 @@ namespace RALRARIX.Tests.Net48.IsknLib
         [Fact]
         public void C1_ReadsHeaderBlocksAndRows()
         {
-            var doc = new VfkDocument(files.Write("data.vfk", VfkFiles.Data), null, null);
+            string file = files.Write("data.vfk", VfkFiles.Data);
+            var doc = new VfkDocument(file, null, null);
+            VfkHeader header = VfkFiles.Header(file);
 
-            Assert.Equal(3.0, doc.Header.DocumentVersion);
-            Assert.Equal("Zkušební obec", doc.Header.Name);
-            Assert.Equal(1250, doc.Header.DocumentEncoding.CodePage);
+            Assert.Equal(3.0, header.DocumentVersion);
+            Assert.Equal("Zkušební obec", header.Name);
+            Assert.Equal(1250, header.DocumentEncoding.CodePage);
             Assert.Equal(new[] { "PAR", "OPSUB" }, doc.Elements.Select(e => e.Caption).ToArray());
 
             VfkDataBlockElement par = Block(doc, "PAR");
@@ -120,7 +122,8 @@ namespace RALRARIX.Tests.Net48.IsknLib
         [Fact]
         public void C5_WritesEditedValuesAndReadsThemAgain()
         {
-            var doc = new VfkDocument(files.Write("data.vfk", VfkFiles.Data), VfkFiles.Cp1250, null);
+            string input = files.Write("data.vfk", VfkFiles.Data);
+            var doc = new VfkDocument(input, VfkFiles.Cp1250, null);
             VfkDataBlockElement opsub = Block(doc, "OPSUB");
             VfkElement owner = opsub.Children[0];
             owner.NewParent = opsub;
@@ -130,7 +133,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
             string output = files.PathOf("out.vfk");
             using (var writer = new VfkWriter(output, VfkFiles.Cp1250))
             {
-                foreach (VfkElement header in doc.Header.Children)
+                foreach (VfkElement header in VfkFiles.Header(input).Children)
                     writer.Write(() => header.ExportToVfk(true) + "\r\n");
                 foreach (VfkDataBlockElement block in doc.Elements)
                 {
@@ -142,7 +145,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
             }
 
             var again = new VfkDocument(output, null, null);
-            Assert.Equal("Zkušební obec", again.Header.Name);
+            Assert.Equal("Zkušební obec", VfkFiles.Header(output).Name);
             VfkDataBlockElement par = Block(again, "PAR");
             Assert.Equal("řádek s \"uvozovkami\" a ; středníkem", par.Fields[6].Type.FormatValue(par.Children[0].Values[6]));
             Assert.Equal("první řádek\r\ndruhý řádek", par.Fields[6].Type.FormatValue(par.Children[1].Values[6]));
@@ -168,13 +171,6 @@ namespace RALRARIX.Tests.Net48.IsknLib
                 "\tImport dat do tabulky 'OPSUB'\n" +
                 "\t\t1 řádků úspěšně vloženo, 0 řádků odmítnuto.\n",
                 result.ToString().Replace("\r\n", "\n"));
-
-            var errors = new ErrorProtocol("Chyby");
-            errors.AddError("Chybí soubor.", false);
-            new EISKNError("Neplatný název tabulky.", "Nalezený výraz : 'A B'\n") { Warning = true }.GenerateProtocol(errors.AddLine(""));
-            Assert.Equal(1, errors.ErrorsCount);
-            Assert.Equal(1, errors.WarningsCount);
-            Assert.Equal("Chyby\n\tChybí soubor.\n\tNeplatný název tabulky.\n\t\tNalezený výraz : 'A B'\n", errors.ToString().Replace("\r\n", "\n"));
         }
 
         [Fact]
@@ -277,21 +273,13 @@ namespace RALRARIX.Tests.Net48.IsknLib
             Assert.Equal(3, loaded.Deanonym.MaxErrorCount);
             Assert.Equal(1, changes);
 
-            string json = Path.Combine(ConfigurationfileFactory.DefaultConfigPath, "vfkDeanonym.json");
-            File.WriteAllText(json, "{ \"mainCaptions\": [\"OPSUB\"], \"pseudoCaptionsAndNames\": { \"3.0\": { \"OPSUB\": [\"JMENO\"] }, \"default\": { \"OPSUB\": [\"PRIJMENI\"] } } }");
-            try
-            {
-                VfkDeanonyConfig config = ConfigurationfileFactory.GetConfiguration<VfkDeanonyConfig>();
-                Assert.Equal("vfkDeanonym.json", config.Name);
-                Assert.Equal("ID", config.TablesMainIdFieldName);
-                Assert.Equal(2, config.CtiOsThreadsNum);
-                Assert.Equal(new[] { "JMENO" }, config.GetPseudoCaptionAndNames("3.0")["OPSUB"]);
-                Assert.Equal(new[] { "PRIJMENI" }, config.GetPseudoCaptionAndNames("5.1")["OPSUB"]);
-            }
-            finally
-            {
-                File.Delete(json);
-            }
+            File.WriteAllText(files.PathOf("vfkDeanonym.json"), "{ \"mainCaptions\": [\"OPSUB\"], \"pseudoCaptionsAndNames\": { \"3.0\": { \"OPSUB\": [\"JMENO\"] }, \"default\": { \"OPSUB\": [\"PRIJMENI\"] } } }");
+            VfkDeanonyConfig config = ConfigurationfileFactory.GetConfiguration<VfkDeanonyConfig>("vfkDeanonym.json", files.Folder);
+            Assert.Equal("vfkDeanonym.json", config.Name);
+            Assert.Equal("ID", config.TablesMainIdFieldName);
+            Assert.Equal(2, config.CtiOsThreadsNum);
+            Assert.Equal(new[] { "JMENO" }, config.GetPseudoCaptionAndNames("3.0")["OPSUB"]);
+            Assert.Equal(new[] { "PRIJMENI" }, config.GetPseudoCaptionAndNames("5.1")["OPSUB"]);
         }
     }
 }

@@ -83,6 +83,17 @@ namespace RALRARIX.Tests.Net48.IsknLib
             return ws;
         }
 
+        /// <summary>The header of a VFK file, read as VfkDocument.DetectEncoding reads it.</summary>
+        public static VfkHeader Header(string vfkFile)
+        {
+            using (var reader = new VfkReader(vfkFile, null, null))
+            {
+                var header = new VfkHeader(reader);
+                header.LoadChildren(reader);
+                return header;
+            }
+        }
+
         /// <summary>Imports a VFK file into the geodatabase as the exporting reader does it.</summary>
         public static ResultProtocol Import(IWorkspace ws, string vfkFile, ErrorProtocol errors = null)
         {

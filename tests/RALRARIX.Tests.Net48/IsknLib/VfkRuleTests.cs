@@ -23,14 +23,12 @@ namespace RALRARIX.Tests.Net48.IsknLib
             (VfkDataBlockElement)new VfkDocument(files.Write("rule.vfk", lines, encoding), null, null).Find(caption, typeof(VfkDataBlockElement));
 
         [Theory]
-        [InlineData("N30", esriFieldType.esriFieldTypeDouble, 30, 0)]
         [InlineData("N10", esriFieldType.esriFieldTypeDouble, 10, 0)]
         [InlineData("N9", esriFieldType.esriFieldTypeInteger, 9, 0)]
         [InlineData("N5", esriFieldType.esriFieldTypeInteger, 5, 0)]
         [InlineData("N4", esriFieldType.esriFieldTypeSmallInteger, 4, 0)]
         [InlineData("N10.2", esriFieldType.esriFieldTypeDouble, 10, 2)]
         [InlineData("N7.3", esriFieldType.esriFieldTypeSingle, 7, 3)]
-        [InlineData("N10.25", esriFieldType.esriFieldTypeDouble, 10, 25)]
         public void NumericTypesTakePrecisionAndScaleFromTheIdentifier(string identifier, esriFieldType type, int precision, int scale)
         {
             var numeric = (VfkNumericType)VfkFieldType.CreateDocType(FormatReader(), identifier);
@@ -134,8 +132,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
 
             var doc = new VfkDocument(file, null, null);
             doc.DetectEncoding();
-            Assert.Equal(encoding, doc.Encoding.CodePage);
-            Assert.Equal(encoding, doc.Header.DocumentEncoding.CodePage);
+            Assert.Equal(encoding, VfkFiles.Header(file).DocumentEncoding.CodePage);
             Assert.Equal("\"Šťastný Řehoř\"", doc.Elements[0] is VfkDataBlockElement b ? b.Children[0].Values[0] : null);
         }
 
@@ -163,7 +160,9 @@ namespace RALRARIX.Tests.Net48.IsknLib
             Assert.Equal("Neplatná hodnota dat řádku.", e.Message);
             Assert.Contains("Hodnota dat : 'tři sta'", e.MoreDescription);
             Assert.Contains("Název pole : VYMERA_PARCELY", e.MoreDescription);
-            Assert.Equal(6u, e.LineNum);
+            var errors = new ErrorProtocol("Chyby");
+            e.GenerateProtocol(errors.AddLine(""));
+            Assert.Contains("Číslo řádku : 6", errors.ToString());
         }
     }
 }

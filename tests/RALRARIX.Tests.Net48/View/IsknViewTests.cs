@@ -32,7 +32,7 @@ namespace RALRARIX.Tests.Net48.View
 
         public void Dispose()
         {
-            try { GdbDatabase.Delete(Gdb1); GdbDatabase.Delete(Gdb2); Directory.Delete(Dir, true); } catch (IOException) { }
+            try { GdbDatabase.Delete(Gdb1); GdbDatabase.Delete(Gdb2); Directory.Delete(Dir, true); } catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { }
         }
     }
 
@@ -48,8 +48,9 @@ namespace RALRARIX.Tests.Net48.View
             Exception error = null;
             var t = new Thread(() => { try { body(); } catch (Exception e) { error = e; } });
             t.SetApartmentState(ApartmentState.STA);
+            t.IsBackground = true;
             t.Start();
-            t.Join();
+            if (!t.Join(TimeSpan.FromSeconds(60))) throw new TimeoutException("The WinForms body did not finish within 60 s.");
             if (error != null) throw new Exception(error.Message, error);
         }
 
@@ -254,14 +255,16 @@ namespace RALRARIX.Tests.Net48.View
                 TIdentifyForm form = tool.Form;
                 Assert.Equal("Horní Ves", Text(form, "KUTextBox"));
 
-                // the dialog: choose the second geodatabase and confirm
+                // the dialog: choose the second geodatabase and confirm; a dialog the OK click left open is closed
                 string shown = null;
+                bool clicked = false;
                 var timer = new System.Windows.Forms.Timer { Interval = 50 };
                 timer.Tick += (s, e) =>
                 {
-                    var settings = Application.OpenForms.OfType<TSettingsForm>().FirstOrDefault();
-                    if (settings == null || !settings.Visible) return;
-                    timer.Stop();
+                    var settings = Application.OpenForms.OfType<TSettingsForm>().FirstOrDefault(f => f.Visible);
+                    if (settings == null) return;
+                    if (clicked) { if (settings.DialogResult == DialogResult.None) settings.Close(); return; }
+                    clicked = true;
                     shown = Text(settings, "GDBTextBox");
                     Find(settings, "GDBTextBox").Text = _data.Gdb2;
                     ((Button)Find(settings, "OKButton")).PerformClick();

@@ -12,6 +12,7 @@ using RALRARIX.ISKN.Vfk;
 using RALRARIX.Pro.Components.Actions;
 using RALRARIX.Pro.Components.Protocols;
 using RALRARIX.Tests.Iskn;
+using RALRARIX.Tests.Python;
 using Stubs.Gdb;
 using Xunit;
 
@@ -101,6 +102,11 @@ namespace RALRARIX.Tests.AddIn
                 Assert.Equal(ISKNWorkspaceMetadata.ActionTitleCreateDM, metadata["AKCE"]);
                 Assert.Equal("5.0", metadata["VERZE"]);
                 Assert.Empty(IsknFiles.Rows(gdb, "PAR"));
+
+                // The key indexes are made by the generated arcpy script, run in Pro's Python (the
+                // stand-in stubs/arcpy, which the module initializer in ArcpyScriptTests points at).
+                foreach (var table in ArcpyScriptTests.KeyedTables(template))
+                    Assert.Equal(table.Value, ArcpyScriptTests.Indexes(gdb, table.Key)[table.Key + "_PK_IDX"]);
             }
         }
 

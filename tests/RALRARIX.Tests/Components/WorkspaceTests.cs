@@ -59,7 +59,7 @@ namespace RALRARIX.Tests.Components
         public void Workspace_PutsThePrefixBeforeEveryName_AndFailsForAMissingGeodatabase()
         {
             using (var db = GdbDatabase.Open(Gdb))
-                db.RenameDataset("PAR", "ISKN_PAR");
+                db.CreateDataset(new GdbDataset { Name = "ISKN_PAR", Fields = { new GdbField("ID", GdbFieldType.Double) } });
 
             using (var workspace = new Workspace(Gdb, "ISKN_"))
             {

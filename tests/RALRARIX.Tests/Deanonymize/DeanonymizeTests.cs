@@ -104,7 +104,7 @@ namespace RALRARIX.Tests.Deanonymize
                 Assert.Equal(new long?[] { 501, 503, 501, null }, vla);
                 Assert.Contains(action.Protocol.Items, i => i.Severity == ProtocolItemSeverity.Warning && i.Message == string.Format(Resources.STATUS_DEANONYMIZATION_KEY_NOT_FOUND, 9999, 4, "VLA"));
 
-                var metadata = IsknFiles.Rows(gdb, ISKNWorkspaceMetadata.Name, "AKCE = '" + ISKNWorkspaceMetadata.ActionTitleDeanonym + "'").Single();
+                var metadata = IsknFiles.Rows(gdb, ISKNWorkspaceMetadata.Name).Single(r => Equals(r["AKCE"], ISKNWorkspaceMetadata.ActionTitleDeanonym));
                 Assert.Equal(ISKNWorkspaceMetadata.Success, metadata["STAV_AKCE"]);
                 Assert.Equal("Test", metadata["UCEL_DEANONYMIZACE"]);
                 Assert.Equal(User, metadata["UZIVATEL"]);
@@ -131,7 +131,7 @@ namespace RALRARIX.Tests.Deanonymize
                 Assert.IsType<SecurityAccessDeniedException>(error.Exception);
                 Assert.All(IsknFiles.Rows(gdb, "OPSUB"), r => Assert.Null(r["ID_D"]));
                 Assert.All(IsknFiles.Rows(gdb, "VLA"), r => Assert.Null(r["OPSUB_ID_D"]));
-                var metadata = IsknFiles.Rows(gdb, ISKNWorkspaceMetadata.Name, "AKCE = '" + ISKNWorkspaceMetadata.ActionTitleDeanonym + "'").Single();
+                var metadata = IsknFiles.Rows(gdb, ISKNWorkspaceMetadata.Name).Single(r => Equals(r["AKCE"], ISKNWorkspaceMetadata.ActionTitleDeanonym));
                 Assert.Equal(ISKNWorkspaceMetadata.Fail, metadata["STAV_AKCE"]);
             }
         }

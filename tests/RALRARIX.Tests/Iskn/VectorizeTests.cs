@@ -105,7 +105,7 @@ namespace RALRARIX.Tests.Iskn
                 Assert.All(parcels[200].Points, p => Assert.InRange(p.X, -1020.0, -1010.0));
 
                 Assert.Equal(16, vectorize.Protocol.TotalInsertedCount);
-                Assert.Equal(ISKNWorkspaceMetadata.Success, IsknFiles.Rows(gdb, ISKNWorkspaceMetadata.Name, "AKCE = '" + ISKNWorkspaceMetadata.ActionTitleCreateGeom + "'").Single()["STAV_AKCE"]);
+                Assert.Equal(ISKNWorkspaceMetadata.Success, IsknFiles.Rows(gdb, ISKNWorkspaceMetadata.Name).Single(r => Equals(r["AKCE"], ISKNWorkspaceMetadata.ActionTitleCreateGeom))["STAV_AKCE"]);
 
                 // Run again without truncating: features already made are kept and not made twice.
                 var again = new ISKNVectorizeAction(gdb, config);

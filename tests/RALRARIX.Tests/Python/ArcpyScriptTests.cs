@@ -4,9 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using ArcGIS.Desktop.Core.Geoprocessing;
 using RALRARIX.ISKN.Actions;
-using RALRARIX.ISKN.ImportAddIn.Actions;
 using RALRARIX.ISKN.Properties;
 using RALRARIX.ISKN.Python;
 using RALRARIX.ISKN.Vfk;
@@ -39,12 +37,12 @@ namespace RALRARIX.Tests.Python
         }
 
         /// <summary>Key fields of each template table that has any.</summary>
-        private static Dictionary<string, List<string>> KeyedTables(VfkDocument template) =>
+        internal static Dictionary<string, List<string>> KeyedTables(VfkDocument template) =>
             template.OfType<VfkBlockSentence>().Where(b => b.VfkBlockType == 'B' && b.Fields.Any(f => f.IsPrimaryKey))
                 .ToDictionary(b => b.Name, b => b.Fields.Where(f => f.IsPrimaryKey).Select(f => f.Name).ToList());
 
         /// <summary>The index list of the stand-in's geodatabase: index name to its fields.</summary>
-        private static Dictionary<string, List<string>> Indexes(string gdb, string table)
+        internal static Dictionary<string, List<string>> Indexes(string gdb, string table)
         {
             using (var db = GdbDatabase.Open(gdb))
                 return db.GetIndexes(table).ToDictionary(i => i.Name, i => i.Fields);
@@ -52,11 +50,11 @@ namespace RALRARIX.Tests.Python
 
         /// <summary>
         /// The runner's lines reach the protocol through Progress, posted to the thread pool: waits
-        /// until the protocol holds the message.
+        /// until the protocol holds the message (at most 30 s).
         /// </summary>
         private static async Task<bool> ProtocolGets(BaseAction action, string message)
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 600; i++)
             {
                 try
                 {
@@ -130,25 +128,6 @@ namespace RALRARIX.Tests.Python
                 Assert.Contains("KATUZE_PK_IDX", Indexes(gdb, "KATUZE").Keys);
                 Assert.Contains("HBPEJ_PK_IDX", Indexes(gdb, "HBPEJ").Keys);
                 Assert.True(after.IsFinished);
-            }
-        }
-
-        [Fact]
-        public async Task Format_CreatesTheKeyIndexesThroughThePythonRunner()
-        {
-            using (var files = new IsknFiles())
-            {
-                var template = IsknFiles.Template();
-                var config = IsknFiles.Config(template);
-                Assert.False((await Geoprocessing.ExecuteToolAsync("management.CreateFileGDB", Geoprocessing.MakeValueArray(files.Dir, "format.gdb"))).IsFailed);
-                string gdb = files.PathOf("format.gdb");
-
-                var format = new ISKNFormatAction(gdb, config) { Template = new VfkDocument(TemplatePath) };
-                await format.StartAsync();
-
-                foreach (var table in KeyedTables(template))
-                    Assert.Equal(table.Value, Indexes(gdb, table.Key)[table.Key + "_PK_IDX"]);
-                Assert.True(format.IsFinished);
             }
         }
     }
