@@ -1,4 +1,7 @@
+using RALRARIX.ISKN.Exceptions;
+using System.Windows;
 using System.Windows.Controls;
+using Microsoft.Win32;
 
 namespace RALRARIX.ISKN.ImportAddIn
 {

@@ -1,3 +1,6 @@
+using RALRARIX.ISKN.ImportAddIn.ViewModels;
+using ArcGIS.Core.Data;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

@@ -1,3 +1,5 @@
+using RALRARIX.ISKN.ImportAddIn.ViewModels;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

@@ -1,3 +1,6 @@
+using RALRARIX.Pro.Components;
+using ArcGIS.Core.Data;
+using ArcGIS.Desktop.Core;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

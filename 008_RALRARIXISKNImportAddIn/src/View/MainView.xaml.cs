@@ -1,3 +1,4 @@
+using RALRARIX.ISKN.ImportAddIn.ViewModels;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

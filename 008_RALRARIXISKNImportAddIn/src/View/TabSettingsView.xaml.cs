@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

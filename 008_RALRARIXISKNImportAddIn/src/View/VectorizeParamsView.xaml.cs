@@ -1,3 +1,4 @@
+using ArcGIS.Desktop.Core;
 using System.Windows.Controls;
 
 namespace RALRARIX.ISKN.ImportAddIn.View

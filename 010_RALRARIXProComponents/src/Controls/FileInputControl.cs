@@ -1,4 +1,5 @@
 using RALRARIX.Pro.Components.MVVM;
+using RALRARIX.Pro.Components.Properties;
 using ArcGIS.Desktop.Catalog;
 using ArcGIS.Desktop.Core;
 using ArcGIS.Desktop.Framework.Dialogs;
