@@ -7,11 +7,13 @@
 //
 //   IsknImport <target.gdb> <file.vfk>... [--parallel] [--vectorize] [--deanonymize]
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using ArcGIS.Desktop.Core.Geoprocessing;
 using RALRARIX.ISKN.Actions;
@@ -24,7 +26,15 @@ namespace IsknImport
 {
     internal static class Program
     {
-        private static async Task<int> Main(string[] args)
+        private static int Main(string[] args)
+        {
+            // ArcGIS Pro runs the view models' continuations on its one UI thread; so does this host.
+            var host = new HostSynchronizationContext();
+            SynchronizationContext.SetSynchronizationContext(host);
+            return host.Run(Run(args));
+        }
+
+        private static async Task<int> Run(string[] args)
         {
             // The host of the add-in provides the legacy code pages of the VFK files.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
@@ -221,6 +231,25 @@ namespace IsknImport
             var result = await Geoprocessing.ExecuteToolAsync(tool, Geoprocessing.MakeValueArray(values));
             if (result.IsFailed)
                 throw new IOException(tool + " failed: " + string.Join(", ", values));
+        }
+
+        /// <summary>The host's UI thread: runs what is posted to it one by one on the thread that calls Run.</summary>
+        private sealed class HostSynchronizationContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<(SendOrPostCallback callback, object state)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
+
+            public int Run(Task<int> task)
+            {
+                task.ContinueWith(_ => Post(state => { }, null), TaskScheduler.Default);
+                while (!task.IsCompleted)
+                {
+                    var (callback, state) = queue.Take();
+                    callback(state);
+                }
+                return task.GetAwaiter().GetResult();
+            }
         }
 
         private static void PrintProtocol(object sender, NotifyCollectionChangedEventArgs e)

@@ -18,11 +18,12 @@ namespace RALRARIX.Pro.Components.Security
         private const int Iterations = 10000;
 
         /// <summary>
-        /// Encrypts the text; null or empty text is returned as it is.
+        /// Encrypts the text; null or empty text, and text already encrypted with this key (a
+        /// loaded setting saved again), is returned as it is.
         /// </summary>
         public static string TryEncrypt(string text, string key)
         {
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(text) || TryDecrypt(text, key) != text)
                 return text;
 
             try

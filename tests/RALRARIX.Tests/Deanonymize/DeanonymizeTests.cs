@@ -48,8 +48,8 @@ namespace RALRARIX.Tests.Deanonymize
 
         /// <summary>
         /// A geodatabase formatted from the shipped template with anonymised owners (OPSUB) and
-        /// ownerships (VLA) imported, and the settings as the pane holds them after they were saved:
-        /// the password encrypted with the add-in's key.
+        /// ownerships (VLA) imported, and the settings as the pane holds them after they were saved
+        /// twice: the password encrypted in place with the add-in's key by each save.
         /// </summary>
         static async Task<(string gdb, ISKNParameters config)> ImportedGdb(IsknFiles files, string url, string password)
         {
@@ -71,7 +71,9 @@ namespace RALRARIX.Tests.Deanonymize
 
             config.DeanonymizeParams.WSDPServiceUrl = url;
             config.DeanonymizeParams.WSDPName = User;
-            config.DeanonymizeParams.WSDPPassword = StringSecurity.TryEncrypt(password, Constants.ENCRYPTION_KEY);
+            config.DeanonymizeParams.WSDPPassword = password;
+            for (int save = 0; save < 2; save++)
+                config.DeanonymizeParams.WSDPPassword = StringSecurity.TryEncrypt(config.DeanonymizeParams.WSDPPassword, Constants.ENCRYPTION_KEY);
             config.DeanonymizeParams.DeanonymPurpose = "Test";
             return (gdb, config);
         }
