@@ -72,14 +72,22 @@ namespace RALRARIX.ISKNView
         public override void OnCreate(object hook)
         {
           _Application = (IApplication)hook;
+          _Document = _Application.Document;
+          _Map = ((IMxDocument)_Document).FocusMap;
+
+          _SystemMouseCursor = new SystemMouseCursorClass();
+          _SystemMouseCursor.Load(esriSystemMouseCursor.esriSystemMouseCursorIdentify);
+
+          //nástroj sleduje přidání a odebrání vrstev mapy
+          ((IActiveViewEvents_Event)_Map).ItemAdded += new IActiveViewEvents_ItemAddedEventHandler(OnLayerCountChanged);
+          ((IActiveViewEvents_Event)_Map).ItemDeleted += new IActiveViewEvents_ItemDeletedEventHandler(OnLayerCountChanged);
+          OnLayerCountChanged(null);
         }
 
         public override int Cursor
         {
           get
           {
-            // _SystemMouseCursor is never assigned in this class, so this read depends on it being
-            // set elsewhere before ArcMap asks for the cursor.
             return _SystemMouseCursor.Cursor;
           }
         }

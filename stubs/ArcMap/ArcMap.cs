@@ -104,11 +104,18 @@ namespace Stubs.ArcMap
             }
         }
 
-        /// <summary>A command button pressed: the command runs its click; a tool becomes the current tool.</summary>
+        /// <summary>
+        /// A command button pressed: the command runs its click; a tool becomes the current tool and
+        /// the map window shows the tool's cursor.
+        /// </summary>
         public void Press(ICommand command)
         {
             command.OnClick();
-            if (command is ITool tool) CurrentTool = tool;
+            if (command is ITool tool)
+            {
+                CurrentTool = tool;
+                Window.MapPanel.Cursor = new System.Windows.Forms.Cursor(new IntPtr(tool.Cursor));
+            }
         }
 
         /// <summary>A mouse button pressed on the map window (device pixels; button 1 left, 2 right, 4 middle).</summary>

@@ -57,8 +57,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
 				title = node.Attributes.GetNamedItem("name").Value;
 				target = node.Attributes.GetNamedItem("target").Value;
 				source = null;
-				// If a Query has no SQL child, the previous query's text is reused, because query
-				// is not reset per element.
+				query = "";
 				foreach (XmlNode node1 in node.ChildNodes)
 				{
 					if (node1.Name == "Source")

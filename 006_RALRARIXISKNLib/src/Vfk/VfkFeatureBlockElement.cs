@@ -19,6 +19,11 @@ namespace RALRARIX.ISKNLib.Vfk
     #endregion Constructors
     #region Overrides
 
+    public override int GetAutoFieldsCount()
+    {
+      return 2; //OID, Shape
+    }
+
     public override void CreateClass(IFeatureWorkspace Workspace, bool IgnoreExisting, ISpatialReference SpRef, string confKeyword, bool indexAsUnique)
 		{
 			try

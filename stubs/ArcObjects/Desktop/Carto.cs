@@ -57,7 +57,11 @@ namespace ESRI.ArcGIS.Carto
         int LayerCount { get; }
         ILayer get_Layer(int Index);
         void AddLayer(ILayer Layer);
-        /// <summary>Layers implementing the interface whose id is the UID's value (all layers for null).</summary>
+        void DeleteLayer(ILayer Layer);
+        /// <summary>
+        /// Layers implementing the interface whose id is the UID's value (all layers for null); a map
+        /// without layers has none to enumerate (COMException).
+        /// </summary>
         IEnumLayer get_Layers(UID uid, bool recursive);
         void ClearSelection();
         void SelectFeature(ILayer Layer, IFeature Feature);
@@ -73,17 +77,40 @@ namespace ESRI.ArcGIS.Carto
         void PartialRefresh(esriViewDrawPhase phase, object data, IEnvelope envelope);
     }
 
-    public class MapClass : IMap, IActiveView
+    public delegate void IActiveViewEvents_ItemAddedEventHandler(object Item);
+    public delegate void IActiveViewEvents_ItemDeletedEventHandler(object Item);
+
+    /// <summary>The view's events: a layer added to or deleted from the map.</summary>
+    public interface IActiveViewEvents_Event
+    {
+        event IActiveViewEvents_ItemAddedEventHandler ItemAdded;
+        event IActiveViewEvents_ItemDeletedEventHandler ItemDeleted;
+    }
+
+    public class MapClass : IMap, IActiveView, IActiveViewEvents_Event
     {
         private readonly List<ILayer> _layers = new List<ILayer>();
 
         public string Name { get; set; } = "Layers";
         public int LayerCount => _layers.Count;
         public ILayer get_Layer(int Index) => _layers[Index];
-        public void AddLayer(ILayer Layer) => _layers.Add(Layer);
+        public event IActiveViewEvents_ItemAddedEventHandler ItemAdded;
+        public event IActiveViewEvents_ItemDeletedEventHandler ItemDeleted;
+
+        public void AddLayer(ILayer Layer)
+        {
+            _layers.Add(Layer);
+            ItemAdded?.Invoke(Layer);
+        }
+
+        public void DeleteLayer(ILayer Layer)
+        {
+            if (_layers.Remove(Layer)) ItemDeleted?.Invoke(Layer);
+        }
 
         public IEnumLayer get_Layers(UID uid, bool recursive)
         {
+            if (_layers.Count == 0) throw new COMException("The map has no layers.", unchecked((int)0x80004005));
             Guid? iid = uid?.Value == null ? (Guid?)null : new Guid(uid.Value.ToString());
             return new EnumLayer(_layers.Where(l => iid == null || l.GetType().GetInterfaces().Any(i => i.GUID == iid.Value)).ToList());
         }

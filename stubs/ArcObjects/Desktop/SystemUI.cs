@@ -1,4 +1,7 @@
-// Stands for ESRI's ESRI.ArcGIS.SystemUI: the contracts of commands, tools and toolbars an ArcMap host calls.
+// Stands for ESRI's ESRI.ArcGIS.SystemUI: the contracts of commands, tools and toolbars an ArcMap host
+// calls, and the system's mouse cursors (WinForms' cursors; the identify cursor is the help cursor).
+using System.Windows.Forms;
+
 namespace ESRI.ArcGIS.SystemUI
 {
     public interface ICommand
@@ -33,8 +36,20 @@ namespace ESRI.ArcGIS.SystemUI
         void GetItemInfo(int pos, IItemDef itemDef);
     }
 
+    public enum esriSystemMouseCursor { esriSystemMouseCursorDefault = 0, esriSystemMouseCursorIdentify = 1 }
+
     public interface ISystemMouseCursor
     {
+        /// <summary>The handle of the loaded cursor.</summary>
         int Cursor { get; }
+        void Load(esriSystemMouseCursor cursorID);
+    }
+
+    public class SystemMouseCursorClass : ISystemMouseCursor
+    {
+        public int Cursor { get; private set; }
+
+        public void Load(esriSystemMouseCursor cursorID) =>
+            Cursor = (int)(cursorID == esriSystemMouseCursor.esriSystemMouseCursorIdentify ? Cursors.Help : Cursors.Default).Handle;
     }
 }

@@ -77,6 +77,12 @@ namespace RALRARIX.Tests.Net48.IsknLib
                 Assert.Equal(5u, line.LineNum);
                 Assert.Contains("Název pole : 'DRUH_POZEMKU'", errors.ToString());
             }
+
+            // The template's feature block (&F) against the feature class made from it: its OID and Shape are not in the block.
+            var features = new ErrorProtocol("Kontrola");
+            using (var reader = new VfkValidatingReader(template, null, null, new GdbVfkValidator(gdb, false), features))
+                while (reader.Read()) { }
+            Assert.Equal(0, features.Lines.Children.Count);
         }
 
         [Fact]
@@ -219,6 +225,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
                 "<Queries>" +
                 "<Query name='Poznámka {ids}' target='PAR'><Source name='ids'/><SQL>UPDATE PAR SET POZNAMKA = 'kontrola' WHERE ID = {ids}</SQL></Query>" +
                 "<Query name='Vlastníci' target='OPSUB'><SQL>DELETE FROM OPSUB</SQL></Query>" +
+                "<Query name='Bez SQL' target='PAR'/>" +
                 "<Query name='Chybný' target='PAR'><SQL>UPDATE NEEXISTUJE SET X = 1</SQL></Query>" +
                 "</Queries>");
             var titles = new List<string>();
@@ -231,7 +238,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
                 executor.Execute();
             }
 
-            Assert.Equal(new[] { "Poznámka 1002", "Chybný" }, titles);
+            Assert.Equal(new[] { "Poznámka 1002", "Bez SQL", "Chybný" }, titles);
             Assert.Equal(new[] { "Dotaz byl vynechán: Vlastníci", "Chybný" }, failed.Select(e => e.Title));
             Assert.Equal("UPDATE NEEXISTUJE SET X = 1", failed[1].SQLStatement);
             Assert.Equal(new object[] { "kontrola" }, VfkFiles.Column(gdb, "PAR", "POZNAMKA", "ID = 1002").ToArray());

@@ -97,6 +97,8 @@ namespace RALRARIX.Tests.Net48.View
             InArcMap(_data.Gdb1, (host, tool) =>
             {
                 host.Click(X0 + 70, Y0 + 70);
+                Assert.NotEqual(0, tool.Cursor);      // the pressed tool's identify cursor shows on the map
+                Assert.Equal(tool.Cursor, (int)host.Window.MapPanel.Cursor.Handle);
                 TIdentifyForm form = tool.Form;
                 Assert.True(form.Visible);
                 Assert.Equal("Parcela", Find(form, "ParTabPage").Text);
@@ -112,6 +114,22 @@ namespace RALRARIX.Tests.Net48.View
                 Assert.Equal("Horní Ves", Text(form, "KUTextBox"));
                 Assert.Equal("10", Text(form, "LVNumberLabel"));
                 Assert.False(Find(form, "NeghboursSearchButton").Enabled);
+            });
+        }
+
+        [Fact]
+        public void B2_ToolIsEnabledOnlyWhileTheMapHasFeatureLayers()
+        {
+            string empty = Path.Combine(_data.Dir, "empty.gdb");
+            GdbDatabase.Create(empty).Dispose();
+            InArcMap(empty, (host, tool) =>
+            {
+                Assert.False(tool.Enabled);
+                var layer = new FeatureLayerClass { FeatureClass = ((IFeatureWorkspace)ArcMapHost.OpenWorkspace(_data.Gdb1)).OpenFeatureClass("OP_POLY") };
+                host.Map.AddLayer(layer);
+                Assert.True(tool.Enabled);
+                host.Map.DeleteLayer(layer);
+                Assert.False(tool.Enabled);
             });
         }
 
