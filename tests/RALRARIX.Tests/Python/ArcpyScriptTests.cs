@@ -50,7 +50,8 @@ namespace RALRARIX.Tests.Python
 
         /// <summary>
         /// The runner's lines reach the protocol through Progress, posted to the thread pool: waits
-        /// until the protocol holds the message (at most 30 s).
+        /// until the protocol holds the message (at most 30 s). A copy taken while a line is added
+        /// may be torn (an exception, or an empty slot).
         /// </summary>
         private static async Task<bool> ProtocolGets(BaseAction action, string message)
         {
@@ -58,7 +59,7 @@ namespace RALRARIX.Tests.Python
             {
                 try
                 {
-                    if (action.Protocol.Items.ToArray().Any(item => item.Message == message)) return true;
+                    if (action.Protocol.Items.ToArray().Any(item => item?.Message == message)) return true;
                 }
                 catch (ArgumentException) { }
                 catch (InvalidOperationException) { }
