@@ -161,6 +161,7 @@ namespace  RALRARIX
                 {
                     Module1.fg(results);
                     Module1.delete((void*)results, 12u);
+                    this._pResults = null;
                 }
             }
 
@@ -499,6 +500,7 @@ namespace  RALRARIX
                 {
                     Module1.fe(cursors);
                     Module1.delete((void*)cursors, 12u);
+                    this._RCurs = null;
                 }
 
                 std.i* rows = this._RRows;
@@ -506,6 +508,7 @@ namespace  RALRARIX
                 {
                     Module1.fc(rows);
                     Module1.delete((void*)rows, 12u);
+                    this._RRows = null;
                 }
             }
     
