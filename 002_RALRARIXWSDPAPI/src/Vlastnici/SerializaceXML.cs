@@ -50,7 +50,7 @@ namespace RALRARIX.WSDP.API.Vlastnici
             //Přidej další parametry budovy
             string[] ochrana = informaceOBudovach.REPORT.STAVBY[0].OCHRANA;
             JArray ochranaJson = new JArray();
-            foreach (string o in ochrana)
+            foreach (string o in ochrana ?? new string[0])
             {
                 ochranaJson.Add(o);
             }
