@@ -27,7 +27,12 @@ namespace RALRARIX.ISKNView.CustomActions
             // Quotes keep a target path with spaces as one argument. /codebase records the file's
             // location so COM clients can load it from the install folder rather than the GAC.
             string nargs = "\"" + vlAssemblypath + "\"" + " /codebase";
-            Process.Start(vlRuntimeDir, nargs);
+            using (Process vlProcess = Process.Start(vlRuntimeDir, nargs))
+            {
+                vlProcess.WaitForExit();
+                if (vlProcess.ExitCode != 0)
+                    throw new InstallException("regasm exited with code " + vlProcess.ExitCode);
+            }
 
         }
         public override void Uninstall(IDictionary savedState)
@@ -37,8 +42,10 @@ namespace RALRARIX.ISKNView.CustomActions
             string vlAssemblypath = vlTargetdir + "RALRARIX.ISKNView.dll";
 
             string nargs = "\"" + vlAssemblypath + "\"" + " /unregister";
-            // Process.Start returns without waiting for regasm to finish.
-            Process.Start(vlRuntimeDir, nargs);
+            using (Process vlProcess = Process.Start(vlRuntimeDir, nargs))
+            {
+                vlProcess.WaitForExit();
+            }
 
         }
     }
