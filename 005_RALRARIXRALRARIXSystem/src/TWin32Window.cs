@@ -1,11 +1,14 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 namespace RALRARIX.RALRARIXSystem {
     public class TWin32Window : IWin32Window {
         protected IntPtr _Handle;
         public static int WM_GETTEXT = 13;
+        [DllImport("user32.dll", EntryPoint = "SendMessage")]
+        private static extern IntPtr SendPtrMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
         public TWin32Window(IntPtr AHandle) {
             _Handle = AHandle;
         }
@@ -19,7 +22,7 @@ namespace RALRARIX.RALRARIXSystem {
                 byte[] RetVal = new byte[256];
                 unsafe {
                     fixed (byte* pBytes = RetVal) {
-                        TWin32API.SendMessage(_Handle.ToInt32(), WM_GETTEXT, 256, (int)pBytes);
+                        SendPtrMessage(_Handle, WM_GETTEXT, (IntPtr)256, (IntPtr)pBytes);
                     }
                 }
                 // The import uses the default ANSI marshalling, so the bytes are decoded with the
