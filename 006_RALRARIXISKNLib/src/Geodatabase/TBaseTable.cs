@@ -416,7 +416,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			queryFilter = new QueryFilterClass();
 			// The ID goes into the clause as written, with no quoting, so it works only for
 			// numeric ID fields.
-			queryFilter.WhereClause = _IDFieldName + " = " + ID.ToString();
+			queryFilter.WhereClause = _Table.Fields.get_Field(_IDFieldIndex).Name + " = " + ID.ToString();
 
 			return _Table.RowCount(queryFilter) > 0;
 		}
@@ -437,7 +437,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
 				queryFilter = new QueryFilterClass();
 				// The ID string is placed into the where clause as given; a string key would need
 				// quotes supplied by the caller.
-				queryFilter.WhereClause = _IDFieldName + " = " + ID;
+				queryFilter.WhereClause = _Table.Fields.get_Field(_IDFieldIndex).Name + " = " + ID;
 				cursor = _Table.Search(queryFilter, false);
 				return cursor.NextRow();
 			}
