@@ -49,8 +49,8 @@ namespace RALRARIX.ISKNLib.Geodatabase
 		protected ITable ExecuteQueryLocalGDB(ref IWorkspace pWorkspace)
 		{
 			string sProviderName;
-			// The file extension decides between running the SQL through OLE DB Jet and only
-			// opening the result table.
+			// The file extension decides between running the SQL through OLE DB Jet and running it
+			// through the workspace itself.
 			string sFullFilename = pWorkspace.PathName.ToString();
 			OleDbConnection oleDB;
 			OleDbCommand oleDBCommand;
@@ -58,8 +58,6 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			//Spustí SQL dotaz v databázi                                   
 			if (sFullFilename.Contains(".mdb"))
 			{
-				// A local workspace without ".mdb" in its path runs no SQL here at all and only
-				// tries to open the result table.
 				sProviderName = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="
 					+ pWorkspace.PathName + ";User Id=admin;Password=;";
 
@@ -76,6 +74,10 @@ namespace RALRARIX.ISKNLib.Geodatabase
 					// not left locked.
 					oleDB.Close();
 				}
+			}
+			else
+			{
+				pWorkspace.ExecuteSQL(_SQLString);
 			}
 
             int i = 0;
