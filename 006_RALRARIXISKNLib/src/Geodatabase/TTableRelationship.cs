@@ -146,8 +146,11 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			if (System.Convert.IsDBNull(key)) return null;
 			// Vytvoř query filtr
 			IQueryFilter pQueryFilter=new QueryFilterClass();
-			// This overload never quotes the key, so the source ID field must be numeric here.
-			pQueryFilter.WhereClause="("+Source.IDFieldName+" = "+key.ToString()+")";
+			// Pokuď je pole textové, pak dej názvy do apostrofů
+			if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type==esriFieldType.esriFieldTypeString)
+				pQueryFilter.WhereClause="("+Source.IDFieldName+" = '"+key.ToString().Replace("'","''")+"')";
+			else
+				pQueryFilter.WhereClause="("+Source.IDFieldName+" = "+key.ToString()+")";
 			if (FilterString!=null && FilterString.Length>0) 
 				pQueryFilter.WhereClause=pQueryFilter.WhereClause+" AND ("+FilterString+")";
 			// Najdi záznamy
