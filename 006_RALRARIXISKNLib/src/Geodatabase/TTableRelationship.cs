@@ -101,6 +101,14 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			return Dest.GetValue(pRow,GetSecondForeignKeyIndex());
 		}
 
+		// Textový klíč dej do apostrofů
+		private string FormatDestKeyValue(int iFieldIndex,object Value)
+		{
+			if (Dest.Table.Fields.get_Field(iFieldIndex).Type==esriFieldType.esriFieldTypeString)
+				return "'"+Value.ToString().Replace("'","''")+"'";
+			return Value.ToString();
+		}
+
 		/// Najde řádky ve zdrojové tabulce, které odpovídají zadanému řádku v cílové tabulce
 		/// <param name="DestRow">Zadaný řádek v cílové tabulce</param>
 		/// <returns>Kurzor se záznamy ve zdrojové tabulce</returns>
@@ -188,13 +196,13 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			CheckDestTable();	// Zjisti zda byla tabulka otevřena
 			// Vytvoř query filtr
 			IQueryFilter pQueryFilter=new QueryFilterClass();
-			string WhereClause=ForeignKey+" = "+SourceRowID.ToString();
+			string WhereClause=ForeignKey+" = "+FormatDestKeyValue(GetForeignKeyIndex(),SourceRowID);
 			// Pokud je definován druhý cizí klíč
 			if (SecondForeignKey!=null)
 			{
 				// The two keys are OR-ed, so a destination row matches on either key. This is used
 				// for edges that can point to the source from either end.
-				WhereClause=WhereClause+" OR "+SecondForeignKey+"="+SourceRowID.ToString();
+				WhereClause=WhereClause+" OR "+SecondForeignKey+"="+FormatDestKeyValue(GetSecondForeignKeyIndex(),SourceRowID);
 			}
 			pQueryFilter.WhereClause=WhereClause;
 			// Najdi záznamy
@@ -224,11 +232,11 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			CheckDestTable();	// Zjisti zda byla tabulka otevřena
 			// Vytvoř query filtr
 			IQueryFilter pQueryFilter=new QueryFilterClass();
-			string WhereClause="("+ForeignKey+" = "+Source.GetID(SourceRow).ToString();
+			string WhereClause="("+ForeignKey+" = "+FormatDestKeyValue(GetForeignKeyIndex(),Source.GetID(SourceRow));
 			// Pokud je definován druhý cizí klíč
 			if (SecondForeignKey!=null)
 			{
-				WhereClause=WhereClause+" OR "+SecondForeignKey+"="+Source.GetID(SourceRow).ToString();
+				WhereClause=WhereClause+" OR "+SecondForeignKey+"="+FormatDestKeyValue(GetSecondForeignKeyIndex(),Source.GetID(SourceRow));
 			}
 			// The OR pair is closed in parentheses before the AND filter, so the filter applies to
 			// both key branches.

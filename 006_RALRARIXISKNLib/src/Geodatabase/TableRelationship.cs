@@ -80,6 +80,13 @@ namespace RALRARIX.ISKNLib.Geodatabase
             return Dest.GetValue(pRow, GetSecondForeignKeyIndex());
         }
 
+        private string FormatDestKeyValue(int iFieldIndex, object Value)
+        {
+            if (Dest.Table.Fields.get_Field(iFieldIndex).Type == esriFieldType.esriFieldTypeString)
+                return "'" + Value.ToString().Replace("'", "''") + "'";
+            return Value.ToString();
+        }
+
         /// <summary>
         /// Returns null when the row is null or its foreign key is DBNull; otherwise the caller
         /// owns the returned cursor.
@@ -121,8 +128,11 @@ namespace RALRARIX.ISKNLib.Geodatabase
                 return null;
 
             IQueryFilter pQueryFilter = new QueryFilter();
-            // Here the ID is always written unquoted, unlike the single-argument overload.
-            pQueryFilter.WhereClause = "(" + Source.IDFieldName + " = " + SourceRowID.ToString() + ")";
+            // String IDs are quoted here as in the single-argument overload.
+            if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type == esriFieldType.esriFieldTypeString)
+                pQueryFilter.WhereClause = "(" + Source.IDFieldName + " = '" + SourceRowID.ToString().Replace("'", "''") + "')";
+            else
+                pQueryFilter.WhereClause = "(" + Source.IDFieldName + " = " + SourceRowID.ToString() + ")";
 
             if (FilterString != null && FilterString.Length > 0)
                 pQueryFilter.WhereClause = pQueryFilter.WhereClause + " AND (" + FilterString + ")";
@@ -166,10 +176,10 @@ namespace RALRARIX.ISKNLib.Geodatabase
 
             IQueryFilter pQueryFilter = new QueryFilter();
 
-            string sWhereClause = ForeignKey + " = " + SourceRowID.ToString();
+            string sWhereClause = ForeignKey + " = " + FormatDestKeyValue(GetForeignKeyIndex(), SourceRowID);
             if (SecondForeignKey != null)
             {
-                sWhereClause = sWhereClause + " OR " + SecondForeignKey + "=" + SourceRowID.ToString();
+                sWhereClause = sWhereClause + " OR " + SecondForeignKey + "=" + FormatDestKeyValue(GetSecondForeignKeyIndex(), SourceRowID);
             }
 
             pQueryFilter.WhereClause = sWhereClause;
@@ -195,11 +205,11 @@ namespace RALRARIX.ISKNLib.Geodatabase
             IQueryFilter pQueryFilter = new QueryFilter();
             // The parentheses keep the OR of both keys grouped before the extra filter is ANDed
             // on.
-            string sWhereClause = "(" + ForeignKey + " = " + Source.GetID(SourceRow).ToString();
+            string sWhereClause = "(" + ForeignKey + " = " + FormatDestKeyValue(GetForeignKeyIndex(), Source.GetID(SourceRow));
 
             if (SecondForeignKey != null)
             {
-                sWhereClause = sWhereClause + " OR " + SecondForeignKey + "=" + Source.GetID(SourceRow).ToString();
+                sWhereClause = sWhereClause + " OR " + SecondForeignKey + "=" + FormatDestKeyValue(GetSecondForeignKeyIndex(), Source.GetID(SourceRow));
             }
 
             sWhereClause = sWhereClause + ")";
