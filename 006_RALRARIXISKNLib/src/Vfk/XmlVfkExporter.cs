@@ -119,6 +119,7 @@ namespace RALRARIX.ISKNLib.Vfk
       {
         this.xmlWriter.WriteEndDocument();
         this.xmlWriter.Close();
+        this.xmlWriter = null;
       }
     }
 
