@@ -347,9 +347,12 @@ namespace RALRARIX.ISKN.Actions
             {
                 // Copied back even when vectorization throws, so the summary and the error limit
                 // include the partial counts.
-                rowCount = vectorization.RowCount;
-                errorCount = vectorization.ErrorCount;
-                totalErrorCount = vectorization.TotalErrorCount;
+                if (vectorization != null)
+                {
+                    rowCount = vectorization.RowCount;
+                    errorCount = vectorization.ErrorCount;
+                    totalErrorCount = vectorization.TotalErrorCount;
+                }
             }
         }
 
