@@ -37,15 +37,15 @@ namespace RALRARIX.ISKN.Exceptions
 
         public override string ToString()
         {
-            // With only a table name and no line, the formatting falls through to the base text,
-            // which includes the type and stack trace.
+            // With only a table name and no line, the text is built as the base text is, with the
+            // type and stack trace; the base text would read Message and so come back here.
             if (string.IsNullOrEmpty(_tableName) && _lineNumber == -1)
                 return _message;
             else if (!string.IsNullOrEmpty(_tableName) && _lineNumber != -1)
                 return string.Format(Resources.ERR_EXCEPTION_TEMPLATE,_message,_tableName,_lineNumber);
             else if (string.IsNullOrEmpty(_tableName) && _lineNumber != -1)
                 return string.Format(Resources.ERR_EXCEPTION_TEMPLATE_ROW,_message, _lineNumber);
-            else return base.ToString();
+            else return GetType().FullName + ": " + _message + (StackTrace != null ? Environment.NewLine + StackTrace : string.Empty);
         }
     }
 }
