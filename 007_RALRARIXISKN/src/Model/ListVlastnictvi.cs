@@ -65,9 +65,9 @@ namespace RALRARIX.ISKN.Model
 
         public void AddVlastnika(Vlastnik v)
         {
-            // This locks Vlastnici itself, not _vlastniciLock, the object passed to
+            // This locks _vlastniciLock, the object passed to
             // EnableCollectionSynchronization.
-            lock (Vlastnici)
+            lock (_vlastniciLock)
             {
                 Vlastnici.Add(v);
             }
