@@ -65,10 +65,10 @@ namespace RALRARIX.ISKN.Vectorization
                             {
                                 if (iDs.Count == 0)
                                 {
-                                    // An extent query that matched no line returns from the whole
-                                    // method. Later relationships, the Flush and the deletion of
-                                    // replaced rows are then not run.
-                                    return;
+                                    // An extent query that matched no line skips only this
+                                    // relationship. Later relationships, the Flush and the deletion
+                                    // of replaced rows still run.
+                                    continue;
                                 }
                                 else
                                 {
@@ -373,6 +373,7 @@ namespace RALRARIX.ISKN.Vectorization
         /// </summary>
         private void CreateLineFeature(ISKNLineFeatureClass fc, FeatureClass esriFc, List<MapPoint> points, double iD, string previousConnectionType, List<object> attributes, string geomField)
         {
+            long? oidToDelete = null;
             if (!string.IsNullOrEmpty(extraFcToVectorize))
             {
                 QueryFilter qf = new QueryFilter();
@@ -383,7 +384,7 @@ namespace RALRARIX.ISKN.Vectorization
                     {
                         // Only the object ID is kept. Deletion happens in Vectorize after the
                         // insert cursor is closed.
-                        oidsToDelete.Add(long.Parse(existingRow[esriFc.GetDefinition().GetObjectIDField()].ToString()));
+                        oidToDelete = long.Parse(existingRow[esriFc.GetDefinition().GetObjectIDField()].ToString());
                     }
                 }
             }
@@ -444,6 +445,7 @@ namespace RALRARIX.ISKN.Vectorization
                         }
                     }
 
+                    _rowBuffer[geomField] = null;
                     break;
             }
 
@@ -462,6 +464,10 @@ namespace RALRARIX.ISKN.Vectorization
             // Insert reuses the same buffer for every feature, so every field used is overwritten
             // before each insert.
             _insertCursor.Insert(_rowBuffer);
+            if (oidToDelete.HasValue)
+            {
+                oidsToDelete.Add(oidToDelete.Value);
+            }
             RowCount++;
         }
 

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using ArcGIS.Core.Geometry;
 using RALRARIX.ISKN.Actions;
 using RALRARIX.ISKN.Geodatabase;
+using RALRARIX.ISKN.Parameters;
 using RALRARIX.ISKN.Vfk;
 using Xunit;
 
@@ -112,6 +113,35 @@ namespace RALRARIX.Tests.Iskn
                 await again.StartAsync();
                 Assert.Equal(0, again.Protocol.TotalInsertedCount);
                 Assert.Equal(8, IsknFiles.Rows(gdb, "HP_L").Count);
+            }
+        }
+
+        [Fact]
+        public async Task Vectorize_InAnExtent_GoesOnToALayersNextRelationshipWhenOneHasNoLineInside()
+        {
+            using (var files = new IsknFiles())
+            {
+                var template = IsknFiles.Template();
+                var config = IsknFiles.Config(template);
+                string gdb = await files.CreateGdb(template);
+                // DPM_L reads SBM first, then SBP: sign 52's own points (SBM) lie outside the extent,
+                // sign 51 runs along the mapped points 1-2 (SBP) inside it.
+                string vfk = new VfkWriter(template, changes: false)
+                    .Table("SOBR", Points)
+                    .Table("DPM", new { ID = 51 }, new { ID = 52 })
+                    .Table("SBP",
+                        new { DPM_ID = 51, BP_ID = 1, PORADOVE_CISLO_BODU = 1, PARAMETRY_SPOJENI = "3" },
+                        new { DPM_ID = 51, BP_ID = 2, PORADOVE_CISLO_BODU = 2, PARAMETRY_SPOJENI = "3" })
+                    .Table("SBM",
+                        new { DPM_ID = 52, PORADOVE_CISLO_BODU = 1, SOURADNICE_Y = 5000.0, SOURADNICE_X = 6000.0, PARAMETRY_SPOJENI = "3" },
+                        new { DPM_ID = 52, PORADOVE_CISLO_BODU = 2, SOURADNICE_Y = 5010.0, SOURADNICE_X = 6000.0, PARAMETRY_SPOJENI = "3" })
+                    .Save(files.PathOf("full_5.0.vfk"));
+                await new ISKNImportAction(gdb, config) { Document = new VfkDocument(vfk), Template = new VfkDocument(Path.Combine(IsknFiles.TemplateDir, "ISKN_5.0.vfk")) }.StartAsync();
+
+                config.VectorizeParams.Extent = new Extent(-990.0, -1990.0, -1020.0, -2020.0);
+                await new ISKNVectorizeAction(gdb, config).StartAsync();
+
+                Assert.Equal(new[] { 51L }, IsknFiles.Rows(gdb, "DPM_L").Select(r => Convert.ToInt64(r["ID"])));
             }
         }
 
