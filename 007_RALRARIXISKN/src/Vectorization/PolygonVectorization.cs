@@ -133,6 +133,7 @@ namespace RALRARIX.ISKN.Vectorization
         {
             double currentId = -1;
             List<Polyline> polylines = new List<Polyline>();
+            bool newPolygonStarted = false;
 
             using (RowCursor rowCursor = _workspace.Database.Evaluate(qd, false))
             {
@@ -140,6 +141,7 @@ namespace RALRARIX.ISKN.Vectorization
                 {
                     try
                     {
+                        newPolygonStarted = false;
                         _ct.ThrowIfCancellationRequested();
                         if (!rowCursor.MoveNext())
                         {
@@ -159,17 +161,17 @@ namespace RALRARIX.ISKN.Vectorization
                             }
                             else
                             {
-
-                                if (polylines.Count != 0)
-                                    this.CreatePolygonFeature(esriFc, polylines, currentId);
-                              
+                                List<Polyline> previousLines = polylines;
+                                double previousId = currentId;
 
                                 //a different polygon from before, start a new list of polygon lines
-
-
-                                polylines.Clear();
+                                polylines = new List<Polyline>();
                                 currentId = (double)row[idFieldName];
                                 polylines.Add((Polyline)row[lineGeomField]);
+                                newPolygonStarted = true;
+
+                                if (previousLines.Count != 0)
+                                    this.CreatePolygonFeature(esriFc, previousLines, previousId);
                             }
                            
                         }
@@ -195,11 +197,14 @@ namespace RALRARIX.ISKN.Vectorization
                             if (this.TotalErrorCount >= this._parameters.MaxErrorCount)
                                 throw new ISKNException((string.Format(Resources.ERR_MAX_ERR_COUNT, this._parameters.MaxErrorCount.ToString())));
 
-                            // clear error polyline
-                            polylines.Clear();
+                            if (!newPolygonStarted)
+                            {
+                                // clear error polyline
+                                polylines.Clear();
 
-                            //set current id to keep processing next polygon
-                            currentId = -1;
+                                //set current id to keep processing next polygon
+                                currentId = -1;
+                            }
                         }
                         else
                         {
@@ -221,6 +226,7 @@ namespace RALRARIX.ISKN.Vectorization
             List<Polyline> polylines = new List<Polyline>();
             double currentId2 = -1;
             Polyline currentPolyline2 = null;
+            bool newPolygonStarted = false;
 
             using (RowCursor rowCursor = _workspace.Database.Evaluate(qds[0], false))
             using (RowCursor rowCursor2 = _workspace.Database.Evaluate(qds[1], false))
@@ -229,6 +235,7 @@ namespace RALRARIX.ISKN.Vectorization
                 {
                     try
                     {
+                        newPolygonStarted = false;
                         // The single-query version throws unconditionally through
                         // ThrowIfCancellationRequested. This version only guards the call.
                         if (_ct.IsCancellationRequested)
@@ -261,18 +268,17 @@ namespace RALRARIX.ISKN.Vectorization
                             }
                             else
                             {
-
-                                if (polylines.Count != 0)
-                                    this.CreatePolygonFeature(esriFc, ref polylines, currentId, rowCursor2, ref currentId2, ref currentPolyline2);
-                               
+                                List<Polyline> previousLines = polylines;
+                                double previousId = currentId;
 
                                 //a different polygon from before, start a new list of polygon lines
-
-
-                               
-                                polylines.Clear();
+                                polylines = new List<Polyline>();
                                 currentId = (double)row[idFieldName];
                                 polylines.Add((Polyline)row[lineGeomField]);
+                                newPolygonStarted = true;
+
+                                if (previousLines.Count != 0)
+                                    this.CreatePolygonFeature(esriFc, ref previousLines, previousId, rowCursor2, ref currentId2, ref currentPolyline2);
                             }
 
                         }
@@ -297,11 +303,14 @@ namespace RALRARIX.ISKN.Vectorization
                             if (this.TotalErrorCount >= this._parameters.MaxErrorCount)
                                 throw new ISKNException((string.Format(Resources.ERR_MAX_ERR_COUNT, this._parameters.MaxErrorCount.ToString())));
 
-                            // clear error polyline
-                            polylines.Clear();
+                            if (!newPolygonStarted)
+                            {
+                                // clear error polyline
+                                polylines.Clear();
 
-                            //set current id to keep processing next polygon
-                            currentId = -1;
+                                //set current id to keep processing next polygon
+                                currentId = -1;
+                            }
 
                         }
                         else
@@ -779,6 +788,7 @@ namespace RALRARIX.ISKN.Vectorization
                 if (e.MaxX != null && e.MaxY != null && e.MinX != null && e.MinY != null)
                 {
                     List<string> tabl_guids = new List<string>();
+                    HashSet<string> seenGuids = new HashSet<string>();
                     string tableName = "OBDEBO";
                     // Feature classes whose name contains G read their point ids from the G
                     // variant of the point table.
@@ -805,7 +815,7 @@ namespace RALRARIX.ISKN.Vectorization
                                 // into an IN list, which matches the id being read as a double
                                 // elsewhere.
                                 var guid_obdebo = cursor_obdebo.Current[polyFc.IdFieldName];
-                                if (guid_obdebo != null)
+                                if (guid_obdebo != null && seenGuids.Add(guid_obdebo.ToString()))
                                     tabl_guids.Add(guid_obdebo.ToString());
                             }
                         }
