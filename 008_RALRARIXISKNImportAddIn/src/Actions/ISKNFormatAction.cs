@@ -411,27 +411,28 @@ namespace RALRARIX.ISKN.ImportAddIn.Actions
                 var fieldsFromRow = rowBuffer.GetFields().Where(x => x.IsEditable).ToList();
                 for (int i = 0; i < dataSentence.Values.Count; i++)
                 {
+                    string fieldName = fieldsFromRow.ElementAt(i).Name;
                     //hodnota v datové větě je nastavena na prázdnou hodnotu
                     if (dataSentence.Values[i] == null)
-                        rowBuffer[i] = null;
+                        rowBuffer[fieldName] = null;
                     else
                     {
                         switch (fieldsFromRow.ElementAt(i).FieldType)
                         {
                             case FieldType.String:
-                                rowBuffer[i] = dataSentence.Values[i];
+                                rowBuffer[fieldName] = dataSentence.Values[i];
                                 break;
                             case FieldType.Date:
                                 // Dates follow the Czech culture format, for example "31.12.2020".
-                                rowBuffer[i] = DateTime.Parse(dataSentence.Values[i], CultureInfo.GetCultureInfo("cs-CZ"));
+                                rowBuffer[fieldName] = DateTime.Parse(dataSentence.Values[i], CultureInfo.GetCultureInfo("cs-CZ"));
                                 break;
                             case FieldType.Integer:
-                                rowBuffer[i] = Int64.Parse(dataSentence.Values[i]);
+                                rowBuffer[fieldName] = Int64.Parse(dataSentence.Values[i]);
                                 break;
                             case FieldType.Double:
                                 // The invariant culture requires a period as the decimal
                                 // separator, for example "12.5".
-                                rowBuffer[i] = Double.Parse(dataSentence.Values[i], NumberFormatInfo.InvariantInfo);
+                                rowBuffer[fieldName] = Double.Parse(dataSentence.Values[i], NumberFormatInfo.InvariantInfo);
                                 break;
                             // Values for any other field type are left unset in the buffer.
                             default:
