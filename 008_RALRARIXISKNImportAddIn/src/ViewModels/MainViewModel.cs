@@ -313,6 +313,7 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
                         }
                         catch (Exception ex)
                         {
+                            IsBusy = false;
                             string message = ex.Message;
                             if (ex.InnerException != null)
                                 message += Environment.NewLine + ex.InnerException.Message;
