@@ -134,6 +134,7 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
 		{
 			// IsBusy stays set while the confirmation dialog is open, which blocks the close
 			// commands until the user answers.
+			var wasBusy = IsBusy;
 			IsBusy = true;
 			try
 			{
@@ -148,7 +149,10 @@ namespace RALRARIX.ISKN.ImportAddIn.ViewModels
 			}
 			finally
 			{
-				IsBusy = false;
+				// Only this method's own setting is undone: the actions still run, and a run that
+				// ended while the dialog was open has cleared the flag already.
+				if (!wasBusy)
+					IsBusy = false;
 			}
 		}
 		#endregion Command CancelCommand
