@@ -135,8 +135,8 @@ public class TIdentification
           // enumeration is never resumed after the change.
           foreach (string u in users)
           {
-            main = Table(i).Name;
-            tableName = u + "." + Table(i).Name;
+            main = Table(i).Name.Substring(Table(i).Name.LastIndexOf('.') + 1);
+            tableName = u + "." + main;
             Table(i).Name = tableName;
             try
             {
