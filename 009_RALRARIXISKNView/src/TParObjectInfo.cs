@@ -646,7 +646,9 @@ namespace RALRARIX.ISKNView
 
 			// The call order fixes the section order in the document: area, heading B, parcel
 			// data, heading A, owners, heading F, buildings.
-			KU.GenerateInXML(Doc);
+			TKUObjectInfo KUInfo = KU;
+			if (KUInfo != null)
+				KUInfo.GenerateInXML(Doc);
 
 			TXMLConstants.GenerateNadpisInXML(Doc, "CastBNadpis");
 

@@ -321,7 +321,9 @@ namespace RALRARIX.ISKNView
 			XmlDocument ret;
 
 			ret=base.GenerateXml();
-			KU.GenerateInXML(ret);
+			TKUObjectInfo KUInfo=KU;
+			if(KUInfo!=null)
+				KUInfo.GenerateInXML(ret);
 			// The order of the calls is the order of sections in the report. CastB1Nadpis and
 			// CastDNadpis to CastFNadpis are written as headings with no data of their own, except
 			// that detail points follow CastFNadpis.

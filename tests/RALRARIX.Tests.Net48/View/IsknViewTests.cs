@@ -248,6 +248,10 @@ namespace RALRARIX.Tests.Net48.View
                 AssertHtmlHoldsXml(bud, "č.p. 15", "budova s číslem popisným", "rodinný dům", "Ing. Jan Novák");
 
                 AssertHtmlHoldsXml(par.Tel, "12/2", "č.p. 15", "Věcné břemeno", "32211", "Zemědělská a.s.");
+
+                // A parcel with no LV row (TEL_ID empty) still gets an LV page, without its area.
+                var noLv = new TTelObjectInfo(ident, null, ident.Table(25));
+                Assert.Null(noLv.GenerateXml().SelectSingleNode("//katuze.nazev"));
             });
         }
 
