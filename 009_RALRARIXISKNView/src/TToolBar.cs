@@ -11,7 +11,7 @@ namespace RALRARIX.ISKNView
   /// <summary>
   /// Vlastní nástrojová lišta
   /// </summary>
-  [ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
+  [ClassInterface(global::System.Runtime.InteropServices.ClassInterfaceType.None)]
   [ComVisible(true)]
   [Guid("181496CC-D820-4673-B93E-6C8508417C86")]
   public sealed class TToolBar : IToolBarDef
@@ -101,10 +101,10 @@ namespace RALRARIX.ISKNView
         Msg = Msg + "\n\n" + ((EISKNError)e).MoreDescription;
       }                    
 
-      System.Windows.Forms.MessageBox.Show(Msg,
+      global::System.Windows.Forms.MessageBox.Show(Msg,
                                            ApplicationCaption, 
-                                           System.Windows.Forms.MessageBoxButtons.OK, 
-                                           System.Windows.Forms.MessageBoxIcon.Error);
+                                           global::System.Windows.Forms.MessageBoxButtons.OK, 
+                                           global::System.Windows.Forms.MessageBoxIcon.Error);
     }
 
     #endregion
