@@ -331,9 +331,9 @@ namespace RALRARIX.Pro.Components.Actions
                         // to the main value. Example: sub 30 of 60 gives 50; with ProgressValue
                         // 120, 120 % 100 is 20, so 30 is added to reach 150.
                         var progress = (int)Math.Round((double)this.SubProgressValue / (double)this.SubProgressMaxValue * 100);
-                        // A result of zero is skipped, since a Value of zero would reset the main
-                        // progress instead of adding nothing.
-                        if (progress > 0)
+                        // A result of zero, or one the main value already holds, is skipped, since
+                        // a Value of zero would reset the main progress instead of adding nothing.
+                        if (progress > 0 && progress != this.ProgressValue % 100)
                         {
                             // This nested call is forwarded to statusProgress too, so listeners
                             // receive the derived main update before the sub update that caused

@@ -88,14 +88,17 @@ namespace RALRARIX.Tests.Components
                 // Sub progress 30 of 60 is 50 % of one hundred main steps.
                 a.Step(new ActionProgress(subMaxValue: 60));
                 a.Step(new ActionProgress(subValue: 30));
+                // A sub step whose percentage the main value already holds (300 of 600) adds nothing.
+                a.Step(new ActionProgress(subMaxValue: 600));
+                a.Step(new ActionProgress(subValue: 270));
                 return Task.CompletedTask;
             });
 
             action.Start(new SyncProgress(forwarded.Add));
 
-            Assert.Equal((200, 50, 30, 60), (action.ProgressMaxValue, action.ProgressValue, action.SubProgressValue, action.SubProgressMaxValue));
+            Assert.Equal((200, 50, 300, 600), (action.ProgressMaxValue, action.ProgressValue, action.SubProgressValue, action.SubProgressMaxValue));
             // The derived main step (50) is forwarded before the sub step that caused it.
-            Assert.Equal(7, forwarded.Count);
+            Assert.Equal(9, forwarded.Count);
             Assert.Equal((50, 30), (forwarded[5].Value, forwarded[6].SubValue));
         }
 
