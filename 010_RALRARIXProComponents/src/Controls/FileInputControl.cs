@@ -115,8 +115,8 @@ namespace RALRARIX.Pro.Components.Controls
 
               /// <summary>
               /// Subscribes to the newly assigned collection so later adds and removes refresh the
-              /// state. Refresh also runs when the new value is null, so bindings see the cleared
-              /// list.
+              /// state. Validity and the refresh also follow a null value, so bindings see the
+              /// cleared list.
               /// </summary>
               private static void OnFilesChangedCallBack(DependencyObject sender, DependencyPropertyChangedEventArgs e)
               {
@@ -128,6 +128,7 @@ namespace RALRARIX.Pro.Components.Controls
                                    target.Files.CollectionChanged += target.Files_CollectionChanged;   
                             }
 
+                            target.IsValid = target.CheckIfIsValid();
                             target.Refresh();
                      }
               }

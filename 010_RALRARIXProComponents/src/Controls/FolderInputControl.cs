@@ -31,14 +31,15 @@ namespace RALRARIX.Pro.Components.Controls
 
               /// <summary>
               /// Runs for every value change, including binding updates that write the property
-              /// directly and bypass the FolderPath setter. It only raises notifications and leaves
-              /// IsValid as it was.
+              /// directly and bypass the FolderPath setter. It recomputes IsValid and raises
+              /// notifications.
               /// </summary>
               private static void OnFolderPathChangedCallBack(DependencyObject d, DependencyPropertyChangedEventArgs e)
               {
                      var target = d as FolderInputControl;
                      if (target != null)
                      {
+                            target.IsValid = target.CheckIfIsValid();
                             target.CallPropertyChanged();
                      }
               }
