@@ -31,13 +31,14 @@ namespace RALRARIX.Pro.Components.Controls
 
               /// <summary>
               /// Runs for every value change, including binding writes that skip the GdbPath
-              /// setter. It raises notifications only and leaves IsValid unchanged.
+              /// setter. It recomputes IsValid and raises notifications.
               /// </summary>
               private static void OnGdbPathChangedCallBack(DependencyObject d, DependencyPropertyChangedEventArgs e)
               {
                      var target = d as GdbInputControl;
                      if (target != null)
                      {
+                            target.IsValid = target.CheckIfIsValid();
                             target.CallPropertyChanged();
                      }
               }
