@@ -128,11 +128,11 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type==esriFieldType.esriFieldTypeString)
 			{
 				// String keys are quoted, with apostrophes doubled: O'Neil becomes 'O''Neil'.
-				pQueryFilter.WhereClause=Source.IDFieldName+" = '"+key.ToString().Replace("'","''")+"'";
+				pQueryFilter.WhereClause=Source.Table.Fields.get_Field(Source.IDFieldIndex).Name+" = '"+key.ToString().Replace("'","''")+"'";
 			}
 			else
 			{
-				pQueryFilter.WhereClause=Source.IDFieldName+" = "+key.ToString();
+				pQueryFilter.WhereClause=Source.Table.Fields.get_Field(Source.IDFieldIndex).Name+" = "+key.ToString();
 			}
 			// Najdi zaznamy
 			return Source.Table.Search(pQueryFilter,false);
@@ -156,9 +156,9 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			IQueryFilter pQueryFilter=new QueryFilterClass();
 			// Pokuď je pole textové, pak dej názvy do apostrofů
 			if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type==esriFieldType.esriFieldTypeString)
-				pQueryFilter.WhereClause="("+Source.IDFieldName+" = '"+key.ToString().Replace("'","''")+"')";
+				pQueryFilter.WhereClause="("+Source.Table.Fields.get_Field(Source.IDFieldIndex).Name+" = '"+key.ToString().Replace("'","''")+"')";
 			else
-				pQueryFilter.WhereClause="("+Source.IDFieldName+" = "+key.ToString()+")";
+				pQueryFilter.WhereClause="("+Source.Table.Fields.get_Field(Source.IDFieldIndex).Name+" = "+key.ToString()+")";
 			if (FilterString!=null && FilterString.Length>0) 
 				pQueryFilter.WhereClause=pQueryFilter.WhereClause+" AND ("+FilterString+")";
 			// Najdi záznamy

@@ -108,9 +108,9 @@ namespace RALRARIX.ISKNLib.Geodatabase
             // String IDs are quoted with single quotes doubled, so O'Brien becomes 'O''Brien';
             // other types are written unquoted.
             if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type == esriFieldType.esriFieldTypeString)
-                pQueryFilter.WhereClause = string.Format("{0}  = '{1}'", Source.IDFieldName, SourceRowID.ToString().Replace("'", "''"));
+                pQueryFilter.WhereClause = string.Format("{0}  = '{1}'", Source.Table.Fields.get_Field(Source.IDFieldIndex).Name, SourceRowID.ToString().Replace("'", "''"));
             else
-                pQueryFilter.WhereClause = Source.IDFieldName + " = " + SourceRowID.ToString();
+                pQueryFilter.WhereClause = Source.Table.Fields.get_Field(Source.IDFieldIndex).Name + " = " + SourceRowID.ToString();
 
             return Source.Table.Search(pQueryFilter, false);
         }
@@ -130,9 +130,9 @@ namespace RALRARIX.ISKNLib.Geodatabase
             IQueryFilter pQueryFilter = new QueryFilter();
             // String IDs are quoted here as in the single-argument overload.
             if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type == esriFieldType.esriFieldTypeString)
-                pQueryFilter.WhereClause = "(" + Source.IDFieldName + " = '" + SourceRowID.ToString().Replace("'", "''") + "')";
+                pQueryFilter.WhereClause = "(" + Source.Table.Fields.get_Field(Source.IDFieldIndex).Name + " = '" + SourceRowID.ToString().Replace("'", "''") + "')";
             else
-                pQueryFilter.WhereClause = "(" + Source.IDFieldName + " = " + SourceRowID.ToString() + ")";
+                pQueryFilter.WhereClause = "(" + Source.Table.Fields.get_Field(Source.IDFieldIndex).Name + " = " + SourceRowID.ToString() + ")";
 
             if (FilterString != null && FilterString.Length > 0)
                 pQueryFilter.WhereClause = pQueryFilter.WhereClause + " AND (" + FilterString + ")";
