@@ -498,8 +498,8 @@ namespace RALRARIX.ISKN.Actions
                                     int sameFieldsCount = 0;
                                     foreach (var pkIndex in pkFieldIndexes)
                                     {
-                                        object value = row.GetOriginalValue(pkIndex);
-                                        object pvalue = previousRow.GetOriginalValue(pkIndex);
+                                        object value = row.GetOriginalValue(row.FindField(editableFields.ElementAt(pkIndex).Name));
+                                        object pvalue = previousRow.GetOriginalValue(previousRow.FindField(editableFields.ElementAt(pkIndex).Name));
                                         // A null compared with a value is a difference. Two nulls
                                         // count as equal, so rows with null keys can also be
                                         // removed as duplicates.

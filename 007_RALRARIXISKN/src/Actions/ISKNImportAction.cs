@@ -817,37 +817,37 @@ public class ISKNImportAction : ISKNAction
           {
             if (dataSentence.Values[index] == null)
             {
-              this.rowBuffer[index] = (object) null;
+              this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) null;
             }
             else
             {
               switch (list.ElementAt<ArcGIS.Core.Data.Field>(index).FieldType)
               {
                 case FieldType.String:
-                  this.rowBuffer[index] = (object) dataSentence.Values[index];
+                  this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) dataSentence.Values[index];
                   break;
                 case FieldType.Date:
                   // Only an OverflowException leads to date correction; a badly formatted date is
                   // still an insert failure.
                   try
                   {
-                    this.rowBuffer[index] = (object) DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ"));
+                    this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ"));
                     break;
                   }
                   catch (OverflowException ex)
                   {
                     if (this.Config.ImportParams.DateCorrection)
                     {
-                      this.rowBuffer[index] = (object) this.CorrectDate(dataSentence.Values[index]);
+                      this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) this.CorrectDate(dataSentence.Values[index]);
                       break;
                     }
                     throw new ISKNException(string.Format(Properties.Resources.ERR_DATE_RANGE, (object) dataSentence.Values[index]), (Exception) ex, dataSentence.Name, dataSentence.LineNumber);
                   }
                 case FieldType.Integer:
-                  this.rowBuffer[index] = (object) long.Parse(dataSentence.Values[index]);
+                  this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) long.Parse(dataSentence.Values[index]);
                   break;
                 case FieldType.Double:
-                  this.rowBuffer[index] = (object) double.Parse(dataSentence.Values[index], (IFormatProvider) CultureInfo.InvariantCulture.NumberFormat);
+                  this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) double.Parse(dataSentence.Values[index], (IFormatProvider) CultureInfo.InvariantCulture.NumberFormat);
                   break;
               }
             }
@@ -900,46 +900,46 @@ public class ISKNImportAction : ISKNAction
           if (list.Count > dataSentence.Values.Count)
           {
             for (int index = dataSentence.Values.Count + 1; index < list.Count; ++index)
-              row[index] = (object) null;
+              row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) null;
           }
           for (int index = 0; index < dataSentence.Values.Count; ++index)
           {
             if (dataSentence.Values[index] == null)
             {
-              row[index] = (object) null;
+              row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) null;
             }
             else
             {
               switch (list.ElementAt<ArcGIS.Core.Data.Field>(index).FieldType)
               {
                 case FieldType.String:
-                  row[index] = (object) dataSentence.Values[index];
+                  row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) dataSentence.Values[index];
                   continue;
                 case FieldType.Date:
                   try
                   {
                     if (list.ElementAt<ArcGIS.Core.Data.Field>(index).Name == "DATUM_VZNIKU")
                     {
-                      if ((DateTime) row[index] > DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ")))
+                      if ((DateTime) row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] > DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ")))
                         return;
                     }
-                    row[index] = (object) DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ"));
+                    row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ"));
                     continue;
                   }
                   catch (OverflowException ex)
                   {
                     if (this.Config.ImportParams.DateCorrection)
                     {
-                      row[index] = (object) this.CorrectDate(dataSentence.Values[index]);
+                      row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) this.CorrectDate(dataSentence.Values[index]);
                       continue;
                     }
                     throw new ISKNException(string.Format(Properties.Resources.ERR_DATE_RANGE, (object) dataSentence.Values[index]), (Exception) ex, dataSentence.Name, dataSentence.LineNumber);
                   }
                 case FieldType.Integer:
-                  row[index] = (object) long.Parse(dataSentence.Values[index]);
+                  row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) long.Parse(dataSentence.Values[index]);
                   continue;
                 case FieldType.Double:
-                  row[index] = (object) double.Parse(dataSentence.Values[index], (IFormatProvider) CultureInfo.InvariantCulture.NumberFormat);
+                  row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) double.Parse(dataSentence.Values[index], (IFormatProvider) CultureInfo.InvariantCulture.NumberFormat);
                   continue;
                 default:
                   continue;
