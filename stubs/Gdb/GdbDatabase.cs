@@ -126,7 +126,7 @@ CREATE TABLE GDB_Relationships(Name TEXT PRIMARY KEY COLLATE NOCASE, Origin TEXT
         {
             if (this.Exists(ds.Name)) throw new GdbException("Dataset already exists: " + ds.Name);
             var fields = new List<GdbField>(ds.Fields);
-            if (!fields.Any(f => f.Type == GdbFieldType.OID)) fields.Add(new GdbField("OBJECTID", GdbFieldType.OID) { IsNullable = false });
+            if (!fields.Any(f => f.Type == GdbFieldType.OID)) fields.Insert(0, new GdbField("OBJECTID", GdbFieldType.OID) { IsNullable = false });
             if (ds.Kind == "FeatureClass" && !fields.Any(f => f.Type == GdbFieldType.Geometry)) fields.Add(new GdbField("Shape", GdbFieldType.Geometry));
             using (var tx = OwnTransaction())
             {
