@@ -17,7 +17,7 @@ using Xunit;
 
 namespace RALRARIX.Tests.Net48.IsknLib
 {
-    /// <summary>The ISKNLib jobs C1–C9, one test a job.</summary>
+    /// <summary>The ISKNLib jobs, one test a job.</summary>
     public class IsknLibJobTests : IDisposable
     {
         private readonly VfkFiles files = new VfkFiles();
@@ -28,7 +28,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
             (VfkDataBlockElement)doc.Find(caption, typeof(VfkDataBlockElement));
 
         [Fact]
-        public void C1_ReadsHeaderBlocksAndRows()
+        public void ReadsHeaderBlocksAndRows()
         {
             string file = files.Write("data.vfk", VfkFiles.Data);
             var doc = new VfkDocument(file, null, null);
@@ -52,7 +52,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
         }
 
         [Fact]
-        public void C2_ValidatesAgainstTemplateAndGeodatabase()
+        public void ValidatesAgainstTemplateAndGeodatabase()
         {
             string template = files.Write("template.vfk", VfkFiles.Template);
             string good = files.Write("data.vfk", VfkFiles.Data);
@@ -86,7 +86,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
         }
 
         [Fact]
-        public void C3_ExportsToXml()
+        public void ExportsToXml()
         {
             string xml = files.PathOf("data.xml");
             var root = new Hashtable { { "Zdroj", "data.vfk" } };
@@ -107,7 +107,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
         }
 
         [Fact]
-        public void C4_CreatesSchemaFromTemplateAndFillsDomainTable()
+        public void CreatesSchemaFromTemplateAndFillsDomainTable()
         {
             IWorkspace gdb = files.CreateGdb("iskn.gdb");
 
@@ -126,7 +126,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
         }
 
         [Fact]
-        public void C5_WritesEditedValuesAndReadsThemAgain()
+        public void WritesEditedValuesAndReadsThemAgain()
         {
             string input = files.Write("data.vfk", VfkFiles.Data);
             var doc = new VfkDocument(input, VfkFiles.Cp1250, null);
@@ -161,7 +161,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
         }
 
         [Fact]
-        public void C6_WritesProtocolsAsText()
+        public void WritesProtocolsAsText()
         {
             IWorkspace gdb = files.CreateGdb("iskn.gdb");
             ResultProtocol result = VfkFiles.Import(gdb, files.Write("data.vfk", VfkFiles.Data));
@@ -180,7 +180,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
         }
 
         [Fact]
-        public void C7_WorkingPersonalGeodatabase()
+        public void WorkingPersonalGeodatabase()
         {
             IWorkspace source = files.CreateGdb("iskn.gdb");
             VfkFiles.Import(source, files.Write("data.vfk", VfkFiles.Data));
@@ -216,7 +216,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
         }
 
         [Fact]
-        public void C8_RunsSqlRecipeAndQueryIntoTempTable()
+        public void RunsSqlRecipeAndQueryIntoTempTable()
         {
             IWorkspace gdb = files.CreateGdb("iskn.gdb");
             VfkFiles.Import(gdb, files.Write("data.vfk", VfkFiles.Data));
@@ -256,7 +256,7 @@ namespace RALRARIX.Tests.Net48.IsknLib
         }
 
         [Fact]
-        public void C9_SettingsRoundTripAndJsonConfiguration()
+        public void SettingsRoundTripAndJsonConfiguration()
         {
             var settings = new GlobalSettings();
             settings.Environment.DefaultFolder = "C:\\Data";

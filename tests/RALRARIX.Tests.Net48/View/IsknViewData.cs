@@ -1,4 +1,4 @@
-// A small ISKN geodatabase for the ISKN View tests: the tables and columns 009 reads, three parcels
+// A small ISKN geodatabase for the ISKN View tests: the tables and columns RALRARIX.ISKNView reads, three parcels
 // (12 and 12/2 on LV 10, 13 on LV 11), a building č.p. 15 on parcel 12, owners, BPEJ, neighbour
 // boundaries and the OP_POLY / OB_POLY / OBDEBO_P feature classes.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// ISKN View (009) in the ArcMap stand-in: jobs B2-B5, B7, B8 through the view's own classes, on a
+// ISKN View (RALRARIX.ISKNView) in the ArcMap stand-in: its jobs through the view's own classes, on a
 // geodatabase the tests build (IsknViewData). Runs under Xvfb (WinForms).
 using System;
 using System.Collections.Generic;
@@ -92,7 +92,7 @@ namespace RALRARIX.Tests.Net48.View
         }
 
         [Fact]
-        public void B2_ClickOnParcelOrBuildingShowsItsForm()
+        public void ClickOnParcelOrBuildingShowsItsForm()
         {
             InArcMap(_data.Gdb1, (host, tool) =>
             {
@@ -118,7 +118,7 @@ namespace RALRARIX.Tests.Net48.View
         }
 
         [Fact]
-        public void B2_ToolIsEnabledOnlyWhileTheMapHasFeatureLayers()
+        public void ToolIsEnabledOnlyWhileTheMapHasFeatureLayers()
         {
             string empty = Path.Combine(_data.Dir, "empty.gdb");
             GdbDatabase.Create(empty).Dispose();
@@ -134,7 +134,7 @@ namespace RALRARIX.Tests.Net48.View
         }
 
         [Fact]
-        public void B2_DefinitionPointIsResolvedThroughTheStepTable_EmptyPlaceClearsTheForm()
+        public void DefinitionPointIsResolvedThroughTheStepTable_EmptyPlaceClearsTheForm()
         {
             InArcMap(_data.Gdb1, (host, tool) =>
             {
@@ -149,7 +149,7 @@ namespace RALRARIX.Tests.Net48.View
         }
 
         [Fact]
-        public void B3_SearchByNumberAndCadastralArea()
+        public void SearchByNumberAndCadastralArea()
         {
             InArcMap(_data.Gdb1, (host, tool) =>
             {
@@ -194,7 +194,7 @@ namespace RALRARIX.Tests.Net48.View
         }
 
         [Fact]
-        public void B4_ZoomToAndSelectInMap()
+        public void ZoomToAndSelectInMap()
         {
             InArcMap(_data.Gdb1, (host, tool) =>
             {
@@ -232,7 +232,7 @@ namespace RALRARIX.Tests.Net48.View
         }
 
         [Fact]
-        public void B5_HtmlReportOfParcelBuildingAndLV()
+        public void HtmlReportOfParcelBuildingAndLV()
         {
             InArcMap(_data.Gdb1, (host, tool) =>
             {
@@ -256,7 +256,7 @@ namespace RALRARIX.Tests.Net48.View
         }
 
         [Fact]
-        public void B7_NeighbouringParcels()
+        public void NeighbouringParcels()
         {
             InArcMap(_data.Gdb1, (host, tool) =>
             {
@@ -269,7 +269,7 @@ namespace RALRARIX.Tests.Net48.View
         }
 
         [Fact]
-        public void B8_SettingsFormWorkspaceReopensTheTables()
+        public void SettingsFormWorkspaceReopensTheTables()
         {
             InArcMap(_data.Gdb1, (host, tool) =>
             {

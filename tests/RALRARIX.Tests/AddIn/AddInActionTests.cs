@@ -19,7 +19,7 @@ using Xunit;
 namespace RALRARIX.Tests.AddIn
 {
     /// <summary>
-    /// The add-in's own actions (008) on the stand-in geodatabase, created as MainViewModel's
+    /// The add-in's own actions (RALRARIX.ISKN.ImportAddIn) on the stand-in geodatabase, created as MainViewModel's
     /// commands create them: each gets the geodatabase path, the settings and a fresh template.
     /// </summary>
     public class AddInActionTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace RALRARIX.Tests.AddIn
 {
     /// <summary>
-    /// Config.daml, packaged beside the add-in assembly, registers what the code looks up (A1). The
+    /// Config.daml, packaged beside the add-in assembly, registers what the code looks up. The
     /// pane's view model itself cannot be made here: MainViewModel's constructor names WPF types.
     /// </summary>
     public class RegistrationTests

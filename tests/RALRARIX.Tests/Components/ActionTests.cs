@@ -8,7 +8,7 @@ using Xunit;
 
 namespace RALRARIX.Tests.Components
 {
-    /// <summary>A11: how an action (010 BaseAction) runs, fails, is cancelled and reports progress.</summary>
+    /// <summary>How an action (RALRARIX.Pro.Components BaseAction) runs, fails, is cancelled and reports progress.</summary>
     public class ActionTests
     {
         /// <summary>An action as the ISKN actions write them: reports, observes its token, may fail.</summary>

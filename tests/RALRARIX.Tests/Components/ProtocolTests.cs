@@ -6,7 +6,7 @@ using Xunit;
 
 namespace RALRARIX.Tests.Components
 {
-    /// <summary>A11: protocol totals from the tables' summaries, and saving protocols as text.</summary>
+    /// <summary>Protocol totals from the tables' summaries, and saving protocols as text.</summary>
     public class ProtocolTests
     {
         [Fact]

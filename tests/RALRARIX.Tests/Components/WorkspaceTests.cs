@@ -8,7 +8,7 @@ using Xunit;
 
 namespace RALRARIX.Tests.Components
 {
-    /// <summary>A2/A12: the workspace the actions and the model open: datasets of a file geodatabase.</summary>
+    /// <summary>The workspace the actions and the model open: datasets of a file geodatabase.</summary>
     public class WorkspaceTests : IDisposable
     {
         readonly string _dir = Path.Combine(Path.GetTempPath(), "ws-" + Guid.NewGuid().ToString("N"));

@@ -19,7 +19,7 @@ using Xunit;
 namespace RALRARIX.Tests.Deanonymize
 {
     /// <summary>
-    /// A7: de-anonymising the owners of an imported geodatabase (ISKNDeanonymizeAction) through
+    /// De-anonymising the owners of an imported geodatabase (ISKNDeanonymizeAction) through
     /// ctiOS, the stubs/ctios stand-in started by the test.
     /// </summary>
     public class DeanonymizeTests
