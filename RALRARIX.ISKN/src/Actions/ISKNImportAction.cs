@@ -90,7 +90,7 @@ public class ISKNImportAction : ISKNAction
           using (ISKNWorkspace workspace = new ISKNWorkspace(this.WorkspacePath, string.Empty))
           {
             CancellationToken ct = this.Token.Token;
-            this.Report(string.Format(Properties.Resources.STATUS_IMPORT_START, (object) this.Document.Name));
+            this.Report(string.Format(Properties.Resources.STATUS_IMPORT_START, this.Document.Name));
             this.Document.LoadHeader();
             if (this.Document.Header.HasPersonalData)
               this.AreDataAnonymous = false;
@@ -98,7 +98,7 @@ public class ISKNImportAction : ISKNAction
             // The progress maximum is the line count of the file. Every processed sentence reports
             // one step, and the remainder is topped up after the import so the bar always
             // finishes.
-            this.Report(new ActionProgress((ProtocolItem) null, new int?(), new int?(((IEnumerable<string>) File.ReadLines(this.Document.FilePath)).Count<string>())));
+            this.Report(new ActionProgress(null, null, File.ReadLines(this.Document.FilePath).Count()));
             // A change file is applied in a single edit operation, so its edits are saved
             // together. A full-state file is committed block by block in ProcessBlock, so each
             // table is saved separately.
@@ -115,12 +115,12 @@ public class ISKNImportAction : ISKNAction
             if (this.ProgressMaxValue > this.ProgressValue)
             {
               if (!(this.ProgressValue == this.ProgressMaxValue))
-                this.Report(new ActionProgress((ProtocolItem) null, new int?(this.ProgressMaxValue - this.ProgressValue)));
+                this.Report(new ActionProgress(null, this.ProgressMaxValue - this.ProgressValue));
             }
-            this.Report(string.Format(Properties.Resources.STATUS_IMPORT_DONE_TOTAL_COUNT, (object) this.Document.Name, (object) this.Protocol.TotalInsertedCount, (object) this.Protocol.TotalUpdatedCount, (object) this.Protocol.TotalDeletedCount, (object) this.Protocol.TotalErrorCount));
+            this.Report(string.Format(Properties.Resources.STATUS_IMPORT_DONE_TOTAL_COUNT, this.Document.Name, this.Protocol.TotalInsertedCount, this.Protocol.TotalUpdatedCount, this.Protocol.TotalDeletedCount, this.Protocol.TotalErrorCount));
           }
         }
-        catch (OperationCanceledException ex)
+        catch (OperationCanceledException)
         {
           this.Report(Properties.Resources.MSG_CANCEL, ProtocolItemSeverity.Error);
           throw;
@@ -146,22 +146,22 @@ public class ISKNImportAction : ISKNAction
 
     private void OpenCursor(ISKNWorkspace workspace, TableImportParameters table)
     {
-      using (ArcGIS.Core.Data.Table table1 = workspace.OpenTable(table.Name))
+      using (ArcGIS.Core.Data.Table esriTable = workspace.OpenTable(table.Name))
       {
-        this.rowBuffer = table1.CreateRowBuffer();
-        this.cursor = table1.CreateInsertCursor();
+        this.rowBuffer = esriTable.CreateRowBuffer();
+        this.cursor = esriTable.CreateInsertCursor();
         // Field positions are counted among editable fields only. This lets them line up with the
         // value positions of a data sentence, which InsertData and UpdateData also index by
         // editable-field position. -1 means the table lacks that column.
-        List<ArcGIS.Core.Data.Field> list = ((IEnumerable<ArcGIS.Core.Data.Field>) this.rowBuffer.GetFields()).Where<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.IsEditable)).ToList<ArcGIS.Core.Data.Field>();
-        ArcGIS.Core.Data.Field field1 = list.FirstOrDefault<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.Name == "STAV_DAT"));
-        this.tableIndexes.DataStateIndex = field1 == null ? -1 : list.IndexOf(field1);
-        ArcGIS.Core.Data.Field field2 = list.FirstOrDefault<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.Name == "PRIZNAK_KONTEXTU"));
-        this.tableIndexes.ContextFlagIndex = field2 == null ? -1 : list.IndexOf(field2);
-        ArcGIS.Core.Data.Field field3 = list.FirstOrDefault<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.Name == "DATUM_VZNIKU"));
-        this.tableIndexes.DateCreationIndex = field3 == null ? -1 : list.IndexOf(field3);
-        ArcGIS.Core.Data.Field field4 = list.FirstOrDefault<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.Name == "DATUM_ZANIKU"));
-        this.tableIndexes.DateExtinctionIndex = field4 == null ? -1 : list.IndexOf(field4);
+        List<ArcGIS.Core.Data.Field> editableFields = this.rowBuffer.GetFields().Where(x => x.IsEditable).ToList();
+        ArcGIS.Core.Data.Field dataStateField = editableFields.FirstOrDefault(x => x.Name == "STAV_DAT");
+        this.tableIndexes.DataStateIndex = dataStateField == null ? -1 : editableFields.IndexOf(dataStateField);
+        ArcGIS.Core.Data.Field contextFlagField = editableFields.FirstOrDefault(x => x.Name == "PRIZNAK_KONTEXTU");
+        this.tableIndexes.ContextFlagIndex = contextFlagField == null ? -1 : editableFields.IndexOf(contextFlagField);
+        ArcGIS.Core.Data.Field dateCreationField = editableFields.FirstOrDefault(x => x.Name == "DATUM_VZNIKU");
+        this.tableIndexes.DateCreationIndex = dateCreationField == null ? -1 : editableFields.IndexOf(dateCreationField);
+        ArcGIS.Core.Data.Field dateExtinctionField = editableFields.FirstOrDefault(x => x.Name == "DATUM_ZANIKU");
+        this.tableIndexes.DateExtinctionIndex = dateExtinctionField == null ? -1 : editableFields.IndexOf(dateExtinctionField);
       }
       // Primary key positions are needed only for change files, and only when a state or context
       // column exists, because only those paths look up existing rows.
@@ -182,7 +182,7 @@ public class ISKNImportAction : ISKNAction
       }
       catch (Exception ex)
       {
-        throw new ISKNException(string.Format(Properties.Resources.ERR_IMPORT_FLUSH, (object) this.currentTableName), ex);
+        throw new ISKNException(string.Format(Properties.Resources.ERR_IMPORT_FLUSH, this.currentTableName), ex);
       }
     }
 
@@ -195,17 +195,17 @@ public class ISKNImportAction : ISKNAction
         {
           if (workspace.TableExists(tableParametersByName.Name))
           {
-            this.Report(string.Format(Properties.Resources.STATUS_IMPORT_TABLE, (object) tableParametersByName.Name));
+            this.Report(string.Format(Properties.Resources.STATUS_IMPORT_TABLE, tableParametersByName.Name));
             this.OpenCursor(workspace, tableParametersByName);
             return true;
           }
-          this.Report(string.Format(Properties.Resources.STATUS_IMPORT_TABLE_NOT_FOUND, (object) tableParametersByName.Name), ProtocolItemSeverity.Warning);
+          this.Report(string.Format(Properties.Resources.STATUS_IMPORT_TABLE_NOT_FOUND, tableParametersByName.Name), ProtocolItemSeverity.Warning);
         }
         else
-          this.Report(string.Format(Properties.Resources.STATUS_IMPORT_SKIP, (object) tableParametersByName.Name));
+          this.Report(string.Format(Properties.Resources.STATUS_IMPORT_SKIP, tableParametersByName.Name));
       }
       else
-        this.Report(string.Format(Properties.Resources.STATUS_IMPORT_SKIP, (object) name));
+        this.Report(string.Format(Properties.Resources.STATUS_IMPORT_SKIP, name));
       return false;
     }
 
@@ -217,13 +217,13 @@ public class ISKNImportAction : ISKNAction
     /// </summary>
     public bool FindAndStartBlock(VfkSentenceEnumerator enumerator, ISKNWorkspace workspace)
     {
-      bool flag = false;
+      bool blockFound = false;
       if (enumerator.Current != null)
       {
         this.currentTableName = enumerator.Current.Name;
-        flag = this.OpenTable(workspace, enumerator.Current.Name);
+        blockFound = this.OpenTable(workspace, enumerator.Current.Name);
       }
-      if (!flag)
+      if (!blockFound)
       {
         int progressValue = 0;
         while (enumerator.MoveNext())
@@ -233,16 +233,16 @@ public class ISKNImportAction : ISKNAction
             this.currentTableName = enumerator.Current.Name;
             if (this.OpenTable(workspace, enumerator.Current.Name))
             {
-              flag = true;
+              blockFound = true;
               ++progressValue;
               break;
             }
           }
           ++progressValue;
         }
-        this.Report(new ActionProgress((ProtocolItem) null, new int?(progressValue)));
+        this.Report(new ActionProgress(null, progressValue));
       }
-      return flag;
+      return blockFound;
     }
 
     private bool ProcessBlock(VfkSentenceEnumerator enumerator, ISKNWorkspace workspace, CancellationToken ct)
@@ -279,7 +279,7 @@ public class ISKNImportAction : ISKNAction
                 }
               }
             }
-            catch (OperationCanceledException ex)
+            catch (OperationCanceledException)
             {
               throw;
             }
@@ -294,12 +294,12 @@ public class ISKNImportAction : ISKNAction
               {
                 this.Report(ex.ToString(), ProtocolItemSeverity.Error, ex.InnerException);
                 if (this.totalErrorCount >= this.Config.ImportParams.MaxErrorCount)
-                  throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, (object) this.Config.ImportParams.MaxErrorCount.ToString()));
+                  throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, this.Config.ImportParams.MaxErrorCount.ToString()));
               }
               else
                 throw;
             }
-            this.Report(new ActionProgress((ProtocolItem) null, new int?(1)));
+            this.Report(new ActionProgress(null, 1));
           }
           // A null current sentence means the file ended inside a block, so the last table still
           // has to be flushed and summarised here.
@@ -310,7 +310,7 @@ public class ISKNImportAction : ISKNAction
         if (enumerator.Current == null)
           return false;
       }
-      catch (OperationCanceledException ex)
+      catch (OperationCanceledException)
       {
         throw;
       }
@@ -329,7 +329,7 @@ public class ISKNImportAction : ISKNAction
           {
             this.Report(ex.ToString(), ProtocolItemSeverity.Error, ex.InnerException);
             if (this.totalErrorCount >= this.Config.ImportParams.MaxErrorCount)
-              throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, (object) this.Config.ImportParams.MaxErrorCount.ToString()));
+              throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, this.Config.ImportParams.MaxErrorCount.ToString()));
             if (enumerator.Current == null)
               return false;
           }
@@ -362,12 +362,12 @@ public class ISKNImportAction : ISKNAction
           while (this.ProcessBlock(enumerator, workspace, ct))
             ;
         }
-        catch (OperationCanceledException ex)
+        catch (OperationCanceledException)
         {
           doesActionFailed = true;
           throw;
         }
-        catch (ISKNException ex)
+        catch (ISKNException)
         {
           doesActionFailed = true;
           throw;
@@ -375,7 +375,7 @@ public class ISKNImportAction : ISKNAction
         catch (Exception ex)
         {
           doesActionFailed = true;
-          throw new ISKNException(string.Format(Properties.Resources.ERR_IMPORTING_TABLE, (object) this.currentTableName), ex);
+          throw new ISKNException(string.Format(Properties.Resources.ERR_IMPORTING_TABLE, this.currentTableName), ex);
         }
       }
       finally
@@ -400,7 +400,7 @@ public class ISKNImportAction : ISKNAction
               {
                 this.Report(ex.ToString(), ProtocolItemSeverity.Error, ex.InnerException);
                 if (this.totalErrorCount >= this.Config.ImportParams.MaxErrorCount)
-                  throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, (object) this.Config.ImportParams.MaxErrorCount.ToString()));
+                  throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, this.Config.ImportParams.MaxErrorCount.ToString()));
               }
               else
                 throw;
@@ -423,7 +423,7 @@ public class ISKNImportAction : ISKNAction
     /// </summary>
     private void ExecuteChangeInserting(CancellationToken ct, ISKNWorkspace workspace)
     {
-      bool flag = false;
+      bool failed = false;
       try
       {
         try
@@ -450,7 +450,7 @@ public class ISKNImportAction : ISKNAction
                   this.ImportDataSentence(vfkDataSentence, workspace);
               }
             }
-            catch (OperationCanceledException ex)
+            catch (OperationCanceledException)
             {
               throw;
             }
@@ -462,12 +462,12 @@ public class ISKNImportAction : ISKNAction
               {
                 this.Report(ex.ToString(), ProtocolItemSeverity.Error, ex.InnerException);
                 if (this.totalErrorCount >= this.Config.ImportParams.MaxErrorCount)
-                  throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, (object) this.Config.ImportParams.MaxErrorCount.ToString()));
+                  throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, this.Config.ImportParams.MaxErrorCount.ToString()));
               }
               else
                 throw;
             }
-            this.Report(new ActionProgress((ProtocolItem) null, new int?(1)));
+            this.Report(new ActionProgress(null, 1));
           }
           // After the last sentence, the final table is flushed, and then the metadata row is
           // inserted with doesFailed set to false.
@@ -486,33 +486,33 @@ public class ISKNImportAction : ISKNAction
             {
               this.Report(ex.ToString(), ProtocolItemSeverity.Error, ex.InnerException);
               if (this.totalErrorCount >= this.Config.ImportParams.MaxErrorCount)
-                throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, (object) this.Config.ImportParams.MaxErrorCount.ToString()));
+                throw new ISKNException(string.Format(Properties.Resources.ERR_MAX_ERR_COUNT, this.Config.ImportParams.MaxErrorCount.ToString()));
             }
             else
               throw;
           }
         }
-        catch (OperationCanceledException ex)
+        catch (OperationCanceledException)
         {
-          flag = true;
+          failed = true;
           throw;
         }
-        catch (ISKNException ex)
+        catch (ISKNException)
         {
-          flag = true;
+          failed = true;
           throw;
         }
         catch (Exception ex)
         {
-          flag = true;
-          throw new ISKNException(string.Format(Properties.Resources.ERR_IMPORTING_TABLE, (object) this.currentTableName), ex);
+          failed = true;
+          throw new ISKNException(string.Format(Properties.Resources.ERR_IMPORTING_TABLE, this.currentTableName), ex);
         }
       }
       finally
       {
         // A failed change import reports zero inserted, updated and deleted rows, which matches
         // the rolled-back edit operation. Only the error count is kept.
-        if (flag)
+        if (failed)
         {
           this.Protocol.TotalInsertedCount = 0;
           this.Protocol.TotalUpdatedCount = 0;
@@ -557,15 +557,15 @@ public class ISKNImportAction : ISKNAction
         {
           if (this.tableIndexes.DataStateIndex != -1 && this.tableIndexes.ContextFlagIndex == -1)
           {
-            string str = dataSentence.Values.ElementAt<string>(this.tableIndexes.DataStateIndex);
-            if (string.IsNullOrEmpty(str))
-              throw new ISKNException(Properties.Resources.STATUS_IMPORT_UNKNOWN_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+            string dataState = dataSentence.Values.ElementAt(this.tableIndexes.DataStateIndex);
+            if (string.IsNullOrEmpty(dataState))
+              throw new ISKNException(Properties.Resources.STATUS_IMPORT_UNKNOWN_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
             // When only a data-state column is present, a change file upserts states -1, 0 and 1
             // by primary key, while a full-state file inserts them. Any other non-empty state is
             // an error for this line.
             if (this.Document.Header.HasChanges)
             {
-              if (str == "0" || str == "-1" || str == "1")
+              if (dataState == "0" || dataState == "-1" || dataState == "1")
               {
                 Row row = workspace.GetRow(dataSentence, this.rowBuffer, this.tableIndexes.PksIndexes);
                 try
@@ -581,12 +581,12 @@ public class ISKNImportAction : ISKNAction
                 }
               }
               else
-                throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+                throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
             }
-            else if (str == "-1" || str == "0" || str == "1")
+            else if (dataState == "-1" || dataState == "0" || dataState == "1")
               this.InsertData(dataSentence);
             else
-              throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+              throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
           }
           else if (this.tableIndexes.DataStateIndex == -1 && this.tableIndexes.ContextFlagIndex != -1)
           {
@@ -595,9 +595,9 @@ public class ISKNImportAction : ISKNAction
             // row. In a full-state file the flag is ignored and the row is inserted.
             if (this.Document.Header.HasChanges)
             {
-              string context = dataSentence.Values.ElementAt<string>(this.tableIndexes.ContextFlagIndex);
+              string context = dataSentence.Values.ElementAt(this.tableIndexes.ContextFlagIndex);
               if (string.IsNullOrEmpty(context))
-                throw new ISKNException(Properties.Resources.STATUS_IMPORT_UNKNOWN_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+                throw new ISKNException(Properties.Resources.STATUS_IMPORT_UNKNOWN_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
               if (context == "1")
               {
                 Row row = workspace.GetRow(dataSentence, this.rowBuffer, this.tableIndexes.PksIndexes);
@@ -606,7 +606,7 @@ public class ISKNImportAction : ISKNAction
                   if (row != null)
                     this.DeleteData(dataSentence, row);
                   else
-                    this.Report(string.Format(Properties.Resources.WARNING_IMPORT_TEMPLATE, (object) Properties.Resources.ERR_DELETE_ROW_MISSING, (object) dataSentence.Name, (object) dataSentence.LineNumber), ProtocolItemSeverity.Warning);
+                    this.Report(string.Format(Properties.Resources.WARNING_IMPORT_TEMPLATE, Properties.Resources.ERR_DELETE_ROW_MISSING, dataSentence.Name, dataSentence.LineNumber), ProtocolItemSeverity.Warning);
                 }
                 finally
                 {
@@ -618,24 +618,24 @@ public class ISKNImportAction : ISKNAction
                 this.InsertData(dataSentence);
               }
               else
-                throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+                throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
             }
             else
               this.InsertData(dataSentence);
           }
           else
           {
-            string str1 = dataSentence.Values.ElementAt<string>(this.tableIndexes.DataStateIndex);
-            string str2 = dataSentence.Values.ElementAt<string>(this.tableIndexes.ContextFlagIndex);
-            if (string.IsNullOrEmpty(str1) || string.IsNullOrEmpty(str2))
-              throw new ISKNException(Properties.Resources.STATUS_IMPORT_UNKNOWN_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+            string dataState = dataSentence.Values.ElementAt(this.tableIndexes.DataStateIndex);
+            string context = dataSentence.Values.ElementAt(this.tableIndexes.ContextFlagIndex);
+            if (string.IsNullOrEmpty(dataState) || string.IsNullOrEmpty(context))
+              throw new ISKNException(Properties.Resources.STATUS_IMPORT_UNKNOWN_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
             if (this.Document.Header.HasChanges)
             {
               // In a change file the pair is (data state, context flag). (0,3) inserts the row or
               // updates it when it already exists, (3,1) deletes by date window, and (-1,3)
               // upserts only rows with no extinction date. (-1,1) and (0|-1|3, 2) are ignored
               // without error, and every other combination is rejected.
-              if (str1 == "0" && str2 == "3")
+              if (dataState == "0" && context == "3")
               {
                 Row row = workspace.GetRow(dataSentence, this.rowBuffer, this.tableIndexes.PksIndexes);
                 try
@@ -650,15 +650,15 @@ public class ISKNImportAction : ISKNAction
                   row?.Dispose();
                 }
               }
-              else if (str1 == "3" && str2 == "1")
+              else if (dataState == "3" && context == "1")
               {
                 // Creation and extinction dates decide whether a retired row is kept. When both
                 // fall inside the header's ValidFrom..ValidTo window, the method returns without
                 // deleting anything; only rows outside that window are deleted. A missing date
                 // column (index -1) or an empty value makes ElementAt or Parse throw, and the
                 // error is counted.
-                DateTime dateTime1 = DateTime.Parse(dataSentence.Values.ElementAt<string>(this.tableIndexes.DateCreationIndex), CultureInfo.GetCultureInfo("cs-CZ"));
-                DateTime dateTime2 = DateTime.Parse(dataSentence.Values.ElementAt<string>(this.tableIndexes.DateExtinctionIndex), CultureInfo.GetCultureInfo("cs-CZ"));
+                DateTime dateTime1 = DateTime.Parse(dataSentence.Values.ElementAt(this.tableIndexes.DateCreationIndex), CultureInfo.GetCultureInfo("cs-CZ"));
+                DateTime dateTime2 = DateTime.Parse(dataSentence.Values.ElementAt(this.tableIndexes.DateExtinctionIndex), CultureInfo.GetCultureInfo("cs-CZ"));
                 // For the cadastral map tables listed in CADASTRAL_MAP_TABLES_SBM, the matching
                 // SBM rows are removed first. This happens whether or not the source row itself is
                 // deleted below, so the SBM cleanup does not depend on the date window.
@@ -678,18 +678,18 @@ public class ISKNImportAction : ISKNAction
                   if (row != null)
                     this.DeleteData(dataSentence, row);
                   else
-                    this.Report(string.Format(Properties.Resources.WARNING_IMPORT_TEMPLATE, (object) Properties.Resources.ERR_DELETE_ROW_MISSING, (object) dataSentence.Name, (object) dataSentence.LineNumber), ProtocolItemSeverity.Warning);
+                    this.Report(string.Format(Properties.Resources.WARNING_IMPORT_TEMPLATE, Properties.Resources.ERR_DELETE_ROW_MISSING, dataSentence.Name, dataSentence.LineNumber), ProtocolItemSeverity.Warning);
                 }
                 finally
                 {
                   row?.Dispose();
                 }
               }
-              else if (str1 == "-1" && str2 == "3")
+              else if (dataState == "-1" && context == "3")
               {
                 // A row in state -1 that already has an extinction date is skipped without any
                 // error being raised.
-                if (string.IsNullOrEmpty(dataSentence.Values.ElementAt<string>(this.tableIndexes.DateExtinctionIndex)))
+                if (string.IsNullOrEmpty(dataSentence.Values.ElementAt(this.tableIndexes.DateExtinctionIndex)))
                 {
                   Row row = workspace.GetRow(dataSentence, this.rowBuffer, this.tableIndexes.PksIndexes);
                   try
@@ -708,27 +708,27 @@ public class ISKNImportAction : ISKNAction
               else
               {
                 // These combinations are accepted as valid and deliberately produce no edit.
-                if (str1 == "-1" && str2 == "1")
+                if (dataState == "-1" && context == "1")
                   return;
-                if (str2 == "2")
+                if (context == "2")
                 {
-                  if (str1 == "0" || str1 == "-1" || str1 == "3")
+                  if (dataState == "0" || dataState == "-1" || dataState == "3")
                     return;
                 }
-                throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+                throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
               }
             }
-            else if (str1 == "-1" || str1 == "0")
+            else if (dataState == "-1" || dataState == "0")
               this.InsertData(dataSentence);
             else if (this.Document.Header.Groups.Contains("GMPL"))
             {
-              if (str1 == "1")
+              if (dataState == "1")
                 this.InsertData(dataSentence);
               else
-                throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+                throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
             }
             else
-              throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, (Exception) null, dataSentence.Name, dataSentence.LineNumber);
+              throw new ISKNException(Properties.Resources.STATUS_IMPORT_NOT_VALID_DATASTATE, null, dataSentence.Name, dataSentence.LineNumber);
           }
         }
       }
@@ -741,11 +741,11 @@ public class ISKNImportAction : ISKNAction
     /// </summary>
     private void ReportCounts(string tableName)
     {
-      this.Report(new ActionProgress((ProtocolItem) new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_IMPORT_TABLE_DONE_COUNT_ERR, (object) tableName, (object) this.insertRowCount, (object) this.updateRowCount, (object) this.deleteRowCount, (object) this.errorCount), ProtocolItemSeverity.Information, tableName, this.insertRowCount, this.updateRowCount, this.deleteRowCount, this.errorCount)));
+      this.Report(new ActionProgress(new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_IMPORT_TABLE_DONE_COUNT_ERR, tableName, this.insertRowCount, this.updateRowCount, this.deleteRowCount, this.errorCount), ProtocolItemSeverity.Information, tableName, this.insertRowCount, this.updateRowCount, this.deleteRowCount, this.errorCount)));
       if (ISKNImportAction.CADASTRAL_MAP_TABLES_SBM.Contains(tableName))
       {
-        this.Report(string.Format(Properties.Resources.STATUS_IMPORT_TABLE, (object) ISKNImportAction.SBM_TABLE));
-        this.Report(new ActionProgress((ProtocolItem) new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_IMPORT_TABLE_DONE_COUNT, (object) ISKNImportAction.SBM_TABLE, (object) 0, (object) 0, (object) this.deleteRowCountSBM), ProtocolItemSeverity.Information, ISKNImportAction.SBM_TABLE, 0, 0, this.deleteRowCountSBM, 0)));
+        this.Report(string.Format(Properties.Resources.STATUS_IMPORT_TABLE, ISKNImportAction.SBM_TABLE));
+        this.Report(new ActionProgress(new SummaryProtocolItem(string.Format(Properties.Resources.STATUS_IMPORT_TABLE_DONE_COUNT, ISKNImportAction.SBM_TABLE, 0, 0, this.deleteRowCountSBM), ProtocolItemSeverity.Information, ISKNImportAction.SBM_TABLE, 0, 0, this.deleteRowCountSBM, 0)));
         this.deleteRowCountSBM = 0;
       }
       this.insertRowCount = 0;
@@ -808,7 +808,7 @@ public class ISKNImportAction : ISKNAction
     /// </summary>
     private void InsertData(VfkDataSentence dataSentence)
     {
-      IReadOnlyList<ArcGIS.Core.Data.Field> list = (IReadOnlyList<ArcGIS.Core.Data.Field>) this.rowBuffer.GetFields().Where<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.IsEditable)).ToList<ArcGIS.Core.Data.Field>();
+      IReadOnlyList<ArcGIS.Core.Data.Field> editableFields = this.rowBuffer.GetFields().Where(x => x.IsEditable).ToList();
       try
       {
         try
@@ -817,37 +817,37 @@ public class ISKNImportAction : ISKNAction
           {
             if (dataSentence.Values[index] == null)
             {
-              this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) null;
+              this.rowBuffer[editableFields.ElementAt(index).Name] = null;
             }
             else
             {
-              switch (list.ElementAt<ArcGIS.Core.Data.Field>(index).FieldType)
+              switch (editableFields.ElementAt(index).FieldType)
               {
                 case FieldType.String:
-                  this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) dataSentence.Values[index];
+                  this.rowBuffer[editableFields.ElementAt(index).Name] = dataSentence.Values[index];
                   break;
                 case FieldType.Date:
                   // Only an OverflowException leads to date correction; a badly formatted date is
                   // still an insert failure.
                   try
                   {
-                    this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ"));
+                    this.rowBuffer[editableFields.ElementAt(index).Name] = DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ"));
                     break;
                   }
                   catch (OverflowException ex)
                   {
                     if (this.Config.ImportParams.DateCorrection)
                     {
-                      this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) this.CorrectDate(dataSentence.Values[index]);
+                      this.rowBuffer[editableFields.ElementAt(index).Name] = this.CorrectDate(dataSentence.Values[index]);
                       break;
                     }
-                    throw new ISKNException(string.Format(Properties.Resources.ERR_DATE_RANGE, (object) dataSentence.Values[index]), (Exception) ex, dataSentence.Name, dataSentence.LineNumber);
+                    throw new ISKNException(string.Format(Properties.Resources.ERR_DATE_RANGE, dataSentence.Values[index]), ex, dataSentence.Name, dataSentence.LineNumber);
                   }
                 case FieldType.Integer:
-                  this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) long.Parse(dataSentence.Values[index]);
+                  this.rowBuffer[editableFields.ElementAt(index).Name] = long.Parse(dataSentence.Values[index]);
                   break;
                 case FieldType.Double:
-                  this.rowBuffer[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) double.Parse(dataSentence.Values[index], (IFormatProvider) CultureInfo.InvariantCulture.NumberFormat);
+                  this.rowBuffer[editableFields.ElementAt(index).Name] = double.Parse(dataSentence.Values[index], CultureInfo.InvariantCulture.NumberFormat);
                   break;
               }
             }
@@ -864,7 +864,7 @@ public class ISKNImportAction : ISKNAction
       {
         // The Field objects returned by GetFields are disposed after each call, and the buffer
         // itself is kept for the next row.
-        foreach (ArcGIS.Core.Data.Field field in (IEnumerable<ArcGIS.Core.Data.Field>) list)
+        foreach (ArcGIS.Core.Data.Field field in editableFields)
           field.Dispose();
       }
     }
@@ -892,54 +892,54 @@ public class ISKNImportAction : ISKNAction
     /// </summary>
     private void UpdateData(VfkDataSentence dataSentence, Row row)
     {
-      IReadOnlyList<ArcGIS.Core.Data.Field> list = (IReadOnlyList<ArcGIS.Core.Data.Field>) this.rowBuffer.GetFields().Where<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.IsEditable)).ToList<ArcGIS.Core.Data.Field>();
+      IReadOnlyList<ArcGIS.Core.Data.Field> editableFields = this.rowBuffer.GetFields().Where(x => x.IsEditable).ToList();
       try
       {
         try
         {
-          if (list.Count > dataSentence.Values.Count)
+          if (editableFields.Count > dataSentence.Values.Count)
           {
-            for (int index = dataSentence.Values.Count + 1; index < list.Count; ++index)
-              row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) null;
+            for (int index = dataSentence.Values.Count + 1; index < editableFields.Count; ++index)
+              row[editableFields.ElementAt(index).Name] = null;
           }
           for (int index = 0; index < dataSentence.Values.Count; ++index)
           {
             if (dataSentence.Values[index] == null)
             {
-              row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) null;
+              row[editableFields.ElementAt(index).Name] = null;
             }
             else
             {
-              switch (list.ElementAt<ArcGIS.Core.Data.Field>(index).FieldType)
+              switch (editableFields.ElementAt(index).FieldType)
               {
                 case FieldType.String:
-                  row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) dataSentence.Values[index];
+                  row[editableFields.ElementAt(index).Name] = dataSentence.Values[index];
                   continue;
                 case FieldType.Date:
                   try
                   {
-                    if (list.ElementAt<ArcGIS.Core.Data.Field>(index).Name == "DATUM_VZNIKU")
+                    if (editableFields.ElementAt(index).Name == "DATUM_VZNIKU")
                     {
-                      if ((DateTime) row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] > DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ")))
+                      if ((DateTime) row[editableFields.ElementAt(index).Name] > DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ")))
                         return;
                     }
-                    row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ"));
+                    row[editableFields.ElementAt(index).Name] = DateTime.Parse(dataSentence.Values[index], CultureInfo.GetCultureInfo("cs-CZ"));
                     continue;
                   }
                   catch (OverflowException ex)
                   {
                     if (this.Config.ImportParams.DateCorrection)
                     {
-                      row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) this.CorrectDate(dataSentence.Values[index]);
+                      row[editableFields.ElementAt(index).Name] = this.CorrectDate(dataSentence.Values[index]);
                       continue;
                     }
-                    throw new ISKNException(string.Format(Properties.Resources.ERR_DATE_RANGE, (object) dataSentence.Values[index]), (Exception) ex, dataSentence.Name, dataSentence.LineNumber);
+                    throw new ISKNException(string.Format(Properties.Resources.ERR_DATE_RANGE, dataSentence.Values[index]), ex, dataSentence.Name, dataSentence.LineNumber);
                   }
                 case FieldType.Integer:
-                  row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) long.Parse(dataSentence.Values[index]);
+                  row[editableFields.ElementAt(index).Name] = long.Parse(dataSentence.Values[index]);
                   continue;
                 case FieldType.Double:
-                  row[list.ElementAt<ArcGIS.Core.Data.Field>(index).Name] = (object) double.Parse(dataSentence.Values[index], (IFormatProvider) CultureInfo.InvariantCulture.NumberFormat);
+                  row[editableFields.ElementAt(index).Name] = double.Parse(dataSentence.Values[index], CultureInfo.InvariantCulture.NumberFormat);
                   continue;
                 default:
                   continue;
@@ -956,7 +956,7 @@ public class ISKNImportAction : ISKNAction
       }
       finally
       {
-        foreach (ArcGIS.Core.Data.Field field in (IEnumerable<ArcGIS.Core.Data.Field>) list)
+        foreach (ArcGIS.Core.Data.Field field in editableFields)
           field.Dispose();
       }
     }
@@ -980,27 +980,27 @@ public class ISKNImportAction : ISKNAction
         {
           using (RowBuffer rowBuffer = table.CreateRowBuffer())
           {
-            IReadOnlyList<ArcGIS.Core.Data.Field> list1 = (IReadOnlyList<ArcGIS.Core.Data.Field>) rowBuffer.GetFields().Where<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.IsEditable)).ToList<ArcGIS.Core.Data.Field>();
-            IReadOnlyList<ArcGIS.Core.Data.Field> list2 = (IReadOnlyList<ArcGIS.Core.Data.Field>) this.rowBuffer.GetFields().Where<ArcGIS.Core.Data.Field>((Func<ArcGIS.Core.Data.Field, bool>) (x => x.IsEditable)).ToList<ArcGIS.Core.Data.Field>();
+            IReadOnlyList<ArcGIS.Core.Data.Field> targetFields = rowBuffer.GetFields().Where(x => x.IsEditable).ToList();
+            IReadOnlyList<ArcGIS.Core.Data.Field> sourceFields = this.rowBuffer.GetFields().Where(x => x.IsEditable).ToList();
             try
             {
-              foreach (int index1 in targetTableIndexes)
+              foreach (int targetIndex in targetTableIndexes)
               {
-                if (list1.ElementAt<ArcGIS.Core.Data.Field>(index1).Name.Contains(dataSentence.Name))
+                if (targetFields.ElementAt(targetIndex).Name.Contains(dataSentence.Name))
                 {
                   foreach (int pksIndex in this.tableIndexes.PksIndexes)
                   {
-                    if (list1.ElementAt<ArcGIS.Core.Data.Field>(index1).Name.Contains(list2.ElementAt<ArcGIS.Core.Data.Field>(pksIndex).Name))
+                    if (targetFields.ElementAt(targetIndex).Name.Contains(sourceFields.ElementAt(pksIndex).Name))
                     {
                       // String values have their quotes doubled. Dates are written as timestamp
                       // literals, and numbers in invariant form, so the where clause parses
                       // whatever the culture.
-                      if (list1.ElementAt<ArcGIS.Core.Data.Field>(index1).FieldType == FieldType.String)
-                        filter.WhereClause = string.Format("{0} = '{1}'", (object) list1.ElementAt<ArcGIS.Core.Data.Field>(index1).Name, (object) dataSentence.Values.ElementAt<string>(pksIndex)?.Replace("'", "''"));
-                      else if (list1.ElementAt<ArcGIS.Core.Data.Field>(index1).FieldType == FieldType.Date)
-                        filter.WhereClause = string.Format("{0} = timestamp '{1}'", (object) list1.ElementAt<ArcGIS.Core.Data.Field>(index1).Name, (object) DateTime.Parse(dataSentence.Values.ElementAt<string>(pksIndex), CultureInfo.GetCultureInfo("cs-CZ")));
+                      if (targetFields.ElementAt(targetIndex).FieldType == FieldType.String)
+                        filter.WhereClause = string.Format("{0} = '{1}'", targetFields.ElementAt(targetIndex).Name, dataSentence.Values.ElementAt(pksIndex)?.Replace("'", "''"));
+                      else if (targetFields.ElementAt(targetIndex).FieldType == FieldType.Date)
+                        filter.WhereClause = string.Format("{0} = timestamp '{1}'", targetFields.ElementAt(targetIndex).Name, DateTime.Parse(dataSentence.Values.ElementAt(pksIndex), CultureInfo.GetCultureInfo("cs-CZ")));
                       else
-                        filter.WhereClause = string.Format("{0} = {1}", (object) list1.ElementAt<ArcGIS.Core.Data.Field>(index1).Name, (object) decimal.Parse(dataSentence.Values.ElementAt<string>(pksIndex), NumberStyles.Float, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
+                        filter.WhereClause = string.Format("{0} = {1}", targetFields.ElementAt(targetIndex).Name, decimal.Parse(dataSentence.Values.ElementAt(pksIndex), NumberStyles.Float, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
                       // Rows are counted before the delete, because DeleteRows does not report how
                       // many rows it removed.
                       this.deleteRowCountSBM += table.GetCount(filter);
@@ -1013,9 +1013,9 @@ public class ISKNImportAction : ISKNAction
             }
             finally
             {
-              foreach (ArcGIS.Core.Data.Field field in (IEnumerable<ArcGIS.Core.Data.Field>) list1)
+              foreach (ArcGIS.Core.Data.Field field in targetFields)
                 field.Dispose();
-              foreach (ArcGIS.Core.Data.Field field in (IEnumerable<ArcGIS.Core.Data.Field>) list2)
+              foreach (ArcGIS.Core.Data.Field field in sourceFields)
                 field.Dispose();
             }
           }
@@ -1023,7 +1023,7 @@ public class ISKNImportAction : ISKNAction
       }
       catch (Exception ex)
       {
-        throw new ISKNException(string.Format(Properties.Resources.ERR_DELETE_RELATED_FAILED, (object) targetTableName, (object) dataSentence.Name), ex);
+        throw new ISKNException(string.Format(Properties.Resources.ERR_DELETE_RELATED_FAILED, targetTableName, dataSentence.Name), ex);
       }
     }
 
