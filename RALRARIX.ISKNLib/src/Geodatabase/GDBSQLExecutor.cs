@@ -32,24 +32,24 @@ namespace RALRARIX.ISKNLib.Geodatabase
 		public override void Execute()
 		{
 			// Collects failed query titles, but the list is not returned or raised.
-			string str = "";
-			int num = _queries.Count;
+			string failedTitles = "";
+			int queryCount = _queries.Count;
 			// Abort stops before the next query; the query already running completes, and the
 			// unexecuted ones stay in the queue.
 			while (_queries.Count > 0 && !_abort)
 			{
-				SQLQuery sQLQuery = _queries.Dequeue();
+				SQLQuery query = _queries.Dequeue();
 				// Progress counts remaining queries, so it falls from near 100 toward 0: with 4
 				// queued, the values are 75, 50, 25, 0.
-				OnExecuteSQL(sQLQuery.Title, (_queries.Count) * 100 / num);
+				OnExecuteSQL(query.Title, (_queries.Count) * 100 / queryCount);
 				try
 				{
-					_workspace.ExecuteSQL(sQLQuery.Query);
+					_workspace.ExecuteSQL(query.Query);
 				}
 				catch (Exception e)
 				{
-					str = str + sQLQuery.Title + Environment.NewLine;
-					OnSQLError(sQLQuery.Title, e, sQLQuery.Query);
+					failedTitles = failedTitles + query.Title + Environment.NewLine;
+					OnSQLError(query.Title, e, query.Query);
 				}
 			}
 			// The flag is reset so a later Execute call runs normally.
