@@ -68,11 +68,11 @@ namespace RALRARIX.ISKNView
 		public TBudObjectInfo(TIdentification AIdentification,IRow ARow, TBaseTable ATable) : base(AIdentification,ARow,ATable)
 		{
 			// relace s parcelou
-			_ParRel=new TTableRelationship(_Table,_Identification.Table(0),ParBudIDFieldName);
+			_ParRel=new TTableRelationship(_Table,_Identification.Table(TIdentification.ParTableIndex),ParBudIDFieldName);
 			// relace s typem budovy
-			_TypBudRel=new TTableRelationship(_Identification.Table(8),_Table,TypBudovyFieldName);
+			_TypBudRel=new TTableRelationship(_Identification.Table(TIdentification.TypBudTableIndex),_Table,TypBudovyFieldName);
 			// relace s způsobem využití
-			_ZpVyRel=new TTableRelationship(_Identification.Table(17),_Table,ZpuVyFieldName);
+			_ZpVyRel=new TTableRelationship(_Identification.Table(TIdentification.ZpVyBudTableIndex),_Table,ZpuVyFieldName);
 		}
 		// generuje informace o budove
 		internal override void GenerateInXML(XmlDocument Doc)
@@ -324,7 +324,7 @@ namespace RALRARIX.ISKNView
 			}
 			// A KU object with no row is created only to run a name lookup; a null Row afterwards
 			// means no area was found.
-			KU=new TKUObjectInfo(this._Identification,null,_Identification.Table(10));
+			KU=new TKUObjectInfo(this._Identification,null,_Identification.Table(TIdentification.KUTableIndex));
 			KU.Find(sKUName);
 			if(KU.Row==null)
 			{

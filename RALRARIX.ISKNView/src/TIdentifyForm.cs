@@ -126,9 +126,9 @@ namespace RALRARIX.ISKNView
         {
             // Table index 10 is taken as the district list; when it is absent the district box
             // simply gets no suggestions.
-            if (_Identification.Table(10) != null)
+            if (_Identification.Table(TIdentification.KUTableIndex) != null)
             {
-                ITable KUs = _Identification.Table(10).Table;
+                ITable KUs = _Identification.Table(TIdentification.KUTableIndex).Table;
 
                 if (KUs != null)
                 {
@@ -1626,10 +1626,10 @@ namespace RALRARIX.ISKNView
 					// Search parcel.
 					//
 					if (_Identification.LayerExists(
-						((TBaseTable)_Identification.Layer(0).FClass).Name))
+						((TBaseTable)_Identification.Layer(TIdentification.ParLayerIndex).FClass).Name))
 					{
 						this.Search(new TParFeatureInfo(_Identification, (IRow)null,
-							_Identification.Layer(0)));
+							_Identification.Layer(TIdentification.ParLayerIndex)));
 					}
 
                         //FID-5201
@@ -1637,9 +1637,9 @@ namespace RALRARIX.ISKNView
                     // starý typ - 'hledej parcelu'
                     else
                     {
-                        ((_Identification.Layer(2) as TIdentificationMultiLayerDef)).SetSource(0);
+                        ((_Identification.Layer(TIdentification.DeboLayerIndex) as TIdentificationMultiLayerDef)).SetSource(0);
                         this.Search(new TParFeatureInfo(_Identification, (IRow)null,
-                            _Identification.Layer(2)));
+                            _Identification.Layer(TIdentification.DeboLayerIndex)));
                     }                        
                         //FID-5201-konec
 				}
@@ -1649,21 +1649,21 @@ namespace RALRARIX.ISKNView
 					// Search building.
 					//
 					if (_Identification.LayerExists(
-						((TBaseTable)_Identification.Layer(1).FClass).Name))
+						((TBaseTable)_Identification.Layer(TIdentification.BudLayerIndex).FClass).Name))
 					{
 						this.Search(new TBudFeatureInfo(_Identification, (IRow)null,
-							_Identification.Layer(1)));
+							_Identification.Layer(TIdentification.BudLayerIndex)));
 					}
 					else
 					{
 						//
 						// Search in multi building layer.
 						//
-						(_Identification.Layer(2) as 
+						(_Identification.Layer(TIdentification.DeboLayerIndex) as 
 							TIdentificationMultiLayerDef).SetSource(1);
 						//
 						this.Search(new TBudFeatureInfo(_Identification, (IRow)null,
-							_Identification.Layer(2)));
+							_Identification.Layer(TIdentification.DeboLayerIndex)));
 					}                    
 				}
 			}

@@ -45,7 +45,7 @@ namespace RALRARIX.ISKNView
             : base(AIdentification, ARow, ATable)
         {
             // Unit usage names are looked up from the unit usage table through ZPVYJE_KOD.
-            _ZpVyRel = new TTableRelationship(_Identification.Table(20), _Table, ZpVyJeFieldName);
+            _ZpVyRel = new TTableRelationship(_Identification.Table(TIdentification.ZpVyJedTableIndex), _Table, ZpVyJeFieldName);
         }
 
         // generuje informace o jednotce

@@ -94,9 +94,9 @@ namespace RALRARIX.ISKNView
 		public TOpSubObjectInfo(TIdentification AIdentification,IRow ARow, TBaseTable ATable):base(AIdentification,ARow,ATable)
 		{
 			// relace s tabulkou vlastnictvi
-			_VlaRel=new TTableRelationship(_Table,_Identification.Table(23),"OPSUB_ID");
+			_VlaRel=new TTableRelationship(_Table,_Identification.Table(TIdentification.VlaTableIndex),"OPSUB_ID");
 			// relace s tabulkou charakteru opravnene osoby
-			_CharOsRel=new TTableRelationship(_Identification.Table(24),Table,CharOsFieldName);
+			_CharOsRel=new TTableRelationship(_Identification.Table(TIdentification.CharOsTableIndex),Table,CharOsFieldName);
 		}
 
 		// generuje informace o tomto oprávněném subjektu ve struktuře v XML

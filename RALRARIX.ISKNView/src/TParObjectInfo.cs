@@ -331,17 +331,17 @@ namespace RALRARIX.ISKNView
 		{
 			// The owner-sheet relationship is set up for every property type. The sheet row itself
 			// is loaded lazily by Tel.
-			_TelRel = new TTableRelationship(_Identification.Table(25), _Table, TelFieldName);
+			_TelRel = new TTableRelationship(_Identification.Table(TIdentification.TelTableIndex), _Table, TelFieldName);
 			_Tel = null;
 		}
 		//---------------------------------------------------------------------------
 		public TIdentificationLayerDef GetLayerDef(string pObjectType)
 		{
 			if (pObjectType == "TParFeatureInfo") 
-				return _Identification.Layer(0);
+				return _Identification.Layer(TIdentification.ParLayerIndex);
 
 			if (pObjectType == "TBudFeatureInfo") 
-				return _Identification.Layer(1);
+				return _Identification.Layer(TIdentification.BudLayerIndex);
 			
 			return null;
 		}
@@ -460,17 +460,17 @@ namespace RALRARIX.ISKNView
 			_Neighbours = null;
 
 			// Vztah na katasatralni uzemi
-			_KURel = new TTableRelationship(_Identification.Table(10), _Table, KUFieldName);
+			_KURel = new TTableRelationship(_Identification.Table(TIdentification.KUTableIndex), _Table, KUFieldName);
 			// Vztah na katalogovy list druhu pozemku
-			_DruPozRel = new TTableRelationship(_Identification.Table(4), _Table, DruPozFieldName);
+			_DruPozRel = new TTableRelationship(_Identification.Table(TIdentification.DruPozTableIndex), _Table, DruPozFieldName);
 			// Vztah na katalogovy list zpusobu vyuziti
-			_ZpVyRel = new TTableRelationship(_Identification.Table(5), _Table, ZpVyParFieldName);
+			_ZpVyRel = new TTableRelationship(_Identification.Table(TIdentification.ZpVyParTableIndex), _Table, ZpVyParFieldName);
 			// Vztah na budovu
-			_BudRel = new TTableRelationship(_Identification.Table(1), _Table, BudFieldName);
+			_BudRel = new TTableRelationship(_Identification.Table(TIdentification.BudTableIndex), _Table, BudFieldName);
 			// Budovy na parcele
-			_BDPRel = new TTableRelationship(_Table, _Identification.Table(21), "PAR_ID");
+			_BDPRel = new TTableRelationship(_Table, _Identification.Table(TIdentification.BDPTableIndex), "PAR_ID");
 			// Sousedni parcely
-			_HPRel = new TTableRelationship(_Table, _Identification.Table(49), Par1ForeignKey, Par2ForeignKey);
+			_HPRel = new TTableRelationship(_Table, _Identification.Table(TIdentification.HPTableIndex), Par1ForeignKey, Par2ForeignKey);
 		}
 
 		//---------------------------------------------------------------------------
@@ -516,7 +516,7 @@ namespace RALRARIX.ISKNView
 				if (par_ids.Count > 0)
 				{
 					// Podminka ze se navacou jedny parcely nebo ze neni v dokumentu definovana prazdna vrstva
-					if ((Identification.LayerExists(((TBaseTable)(Identification.Layer(0).FClass)).Name)) || (!Identification.LayerExists(((TBaseTable)(Identification.Layer(2).FClass)).Name)))
+					if ((Identification.LayerExists(((TBaseTable)(Identification.Layer(TIdentification.ParLayerIndex).FClass)).Name)) || (!Identification.LayerExists(((TBaseTable)(Identification.Layer(TIdentification.DeboLayerIndex).FClass)).Name)))
 					{
 						// Vytahnout z layeru
 						for (int i = 0; i < par_ids.Count; i++) 
@@ -524,19 +524,19 @@ namespace RALRARIX.ISKNView
 							// Ids that no longer resolve to a row are skipped silently.
 							IRow pRow = _Table.FindRow(par_ids[i].ToString());
 							if (pRow != null)
-								Neighbours.Add(new TParFeatureInfo(Identification, pRow, Identification.Layer(0)));
+								Neighbours.Add(new TParFeatureInfo(Identification, pRow, Identification.Layer(TIdentification.ParLayerIndex)));
 						}
 					}
 					else
 					{
 						// tabulka s rekurzivni hranici
 						// Vytahnout z layeru s definovanou hranici
-						(Identification.Layer(2) as TIdentificationMultiLayerDef).SetSource(0);
+						(Identification.Layer(TIdentification.DeboLayerIndex) as TIdentificationMultiLayerDef).SetSource(0);
 						for (int i = 0; i < par_ids.Count; i++) 
 						{
 							IRow pRow = _Table.FindRow(par_ids[i].ToString());
 							if (pRow != null)
-								Neighbours.Add(new TParFeatureInfo(Identification, pRow, Identification.Layer(2)));
+								Neighbours.Add(new TParFeatureInfo(Identification, pRow, Identification.Layer(TIdentification.DeboLayerIndex)));
 						}
 					}
 				}

@@ -92,19 +92,19 @@ namespace RALRARIX.ISKNView
 			_Subjects=null;
 			_JPVs=null;
 			// relace s tabulkou parcel
-			_ParRel=new TTableRelationship(_Table,_Identification.Table(0),VlaTelFieldName);
+			_ParRel=new TTableRelationship(_Table,_Identification.Table(TIdentification.ParTableIndex),VlaTelFieldName);
 			// relace s tabulkou budov
-			_BudRel=new TTableRelationship(_Table,_Identification.Table(1),VlaTelFieldName);
+			_BudRel=new TTableRelationship(_Table,_Identification.Table(TIdentification.BudTableIndex),VlaTelFieldName);
 			// relace s tabulkou jednotek nemovitostí
-			_JedRel=new TTableRelationship(_Table,_Identification.Table(18),VlaTelFieldName);
+			_JedRel=new TTableRelationship(_Table,_Identification.Table(TIdentification.JedTableIndex),VlaTelFieldName);
 			// relace s tabulkou vlastnictvi
-			_VlaRel=new TTableRelationship(_Table,_Identification.Table(23),VlaTelFieldName);
+			_VlaRel=new TTableRelationship(_Table,_Identification.Table(TIdentification.VlaTableIndex),VlaTelFieldName);
 			// relace s tabulkou OpSub
-			_OpSubRel=new TTableRelationship(_Identification.Table(22),_Identification.Table(23),VlaOpSubFieldName);
+			_OpSubRel=new TTableRelationship(_Identification.Table(TIdentification.OpSubTableIndex),_Identification.Table(TIdentification.VlaTableIndex),VlaOpSubFieldName);
 			// relace s tabulkou katastralnich uzemi
-			_KURel=new TTableRelationship(_Identification.Table(10),_Table,KUFieldName);
+			_KURel=new TTableRelationship(_Identification.Table(TIdentification.KUTableIndex),_Table,KUFieldName);
 			// relace s tabulkou jednotek prostorovych vztahu
-			_JPVRel=new TTableRelationship(_Table,_Identification.Table(26),VlaTelFieldName);
+			_JPVRel=new TTableRelationship(_Table,_Identification.Table(TIdentification.JPVTableIndex),VlaTelFieldName);
 		}
 		/// <summary>
 		/// Přidá do kolekce prvky patřící k telesu LV.

@@ -178,11 +178,11 @@ namespace RALRARIX.Tests.Net48.View
                 TIdentification ident = form.Identification;
                 Find(form, "ParNumberTextBox").Text = "12";
                 Find(form, "KUTextBox").Text = "Nikde";
-                var e = Assert.Throws<EIdentification>(() => form.Search(new TParFeatureInfo(ident, (IRow)null, ident.Layer(0))));
+                var e = Assert.Throws<EIdentification>(() => form.Search(new TParFeatureInfo(ident, (IRow)null, ident.Layer(TIdentification.ParLayerIndex))));
                 Assert.Equal(EIdentification.EXC_IDNT_CANNOT_FIND_KU, e.Message);
                 Find(form, "ParNumberTextBox").Text = "12a";
                 Find(form, "KUTextBox").Text = "Horní Ves";
-                e = Assert.Throws<EIdentification>(() => form.Search(new TParFeatureInfo(ident, (IRow)null, ident.Layer(0))));
+                e = Assert.Throws<EIdentification>(() => form.Search(new TParFeatureInfo(ident, (IRow)null, ident.Layer(TIdentification.ParLayerIndex))));
                 Assert.Equal(EIdentification.EXC_IDNT_INVALID_NUMBER_FORMAT, e.Message);
             });
         }
@@ -239,18 +239,18 @@ namespace RALRARIX.Tests.Net48.View
                 host.Press(tool);
                 TIdentification ident = tool.Form.Identification;
 
-                var par = new TParFeatureInfo(ident, (IRow)null, ident.Layer(0));
+                var par = new TParFeatureInfo(ident, (IRow)null, ident.Layer(TIdentification.ParLayerIndex));
                 par.Find("12/2", "Horní Ves");
                 AssertHtmlHoldsXml(par, "12/2", "Horní Ves", "Jihomoravský kraj", "orná půda", "zahrada", "32211", "Ing. Jan Novák", "1/2", "Zemědělská a.s.");
 
-                var bud = new TBudFeatureInfo(ident, (IRow)null, ident.Layer(1));
+                var bud = new TBudFeatureInfo(ident, (IRow)null, ident.Layer(TIdentification.BudLayerIndex));
                 bud.Find("15", "Horní Ves");
                 AssertHtmlHoldsXml(bud, "č.p. 15", "budova s číslem popisným", "rodinný dům", "Ing. Jan Novák");
 
                 AssertHtmlHoldsXml(par.Tel, "12/2", "č.p. 15", "Věcné břemeno", "32211", "Zemědělská a.s.");
 
                 // A parcel with no LV row (TEL_ID empty) still gets an LV page, without its area.
-                var noLv = new TTelObjectInfo(ident, null, ident.Table(25));
+                var noLv = new TTelObjectInfo(ident, null, ident.Table(TIdentification.TelTableIndex));
                 Assert.Null(noLv.GenerateXml().SelectSingleNode("//katuze.nazev"));
             });
         }
