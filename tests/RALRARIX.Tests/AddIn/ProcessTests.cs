@@ -36,7 +36,7 @@ namespace RALRARIX.Tests.AddIn
 
                 // As MainViewModel.CreateFGDBAndFormat: one scratch geodatabase formatted, copied for
                 // the second file, one import per scratch geodatabase sharing the settings' template.
-                var scratch = new List<string> { await AddInActionTests.EmptyGdb(files, "aB3xQ9.gdb"), files.PathOf("Zk81pT.gdb") };
+                var scratch = new List<string> { await AddInActionTests.EmptyGdb(files, "scratch1.gdb"), files.PathOf("scratch2.gdb") };
                 process.Actions.Add(new ISKNFormatAction(scratch[0], config) { Template = new VfkDocument(AddInActionTests.TemplatePath) });
                 await process.ProcessActions();
                 Assert.False((await Geoprocessing.ExecuteToolAsync("Copy_management", Geoprocessing.MakeValueArray(scratch[0], scratch[1]))).IsFailed);
