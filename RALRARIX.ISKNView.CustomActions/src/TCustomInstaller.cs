@@ -19,7 +19,7 @@ namespace RALRARIX.ISKNView.CustomActions
         public override void Install(IDictionary stateSaver)
         {
             // The runtime directory already ends with a separator.
-            string vlRuntimeDir = RuntimeEnvironment.GetRuntimeDirectory() + "regasm.exe";
+            string vlRegasmPath = RuntimeEnvironment.GetRuntimeDirectory() + "regasm.exe";
             string vlTargetdir = Context.Parameters["targetdir"];
             // targetdir must end with a path separator, since the file name is appended directly.
             string vlAssemblypath = vlTargetdir + "RALRARIX.ISKNView.dll";
@@ -27,7 +27,7 @@ namespace RALRARIX.ISKNView.CustomActions
             // Quotes keep a target path with spaces as one argument. /codebase records the file's
             // location so COM clients can load it from the install folder rather than the GAC.
             string nargs = "\"" + vlAssemblypath + "\"" + " /codebase";
-            using (Process vlProcess = Process.Start(vlRuntimeDir, nargs))
+            using (Process vlProcess = Process.Start(vlRegasmPath, nargs))
             {
                 vlProcess.WaitForExit();
                 if (vlProcess.ExitCode != 0)
@@ -37,12 +37,12 @@ namespace RALRARIX.ISKNView.CustomActions
         }
         public override void Uninstall(IDictionary savedState)
         {
-            string vlRuntimeDir = RuntimeEnvironment.GetRuntimeDirectory() + "regasm.exe";
+            string vlRegasmPath = RuntimeEnvironment.GetRuntimeDirectory() + "regasm.exe";
             string vlTargetdir = Context.Parameters["targetdir"];
             string vlAssemblypath = vlTargetdir + "RALRARIX.ISKNView.dll";
 
             string nargs = "\"" + vlAssemblypath + "\"" + " /unregister";
-            using (Process vlProcess = Process.Start(vlRuntimeDir, nargs))
+            using (Process vlProcess = Process.Start(vlRegasmPath, nargs))
             {
                 vlProcess.WaitForExit();
             }
