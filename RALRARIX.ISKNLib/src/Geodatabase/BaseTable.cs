@@ -347,7 +347,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
 
             IQueryFilter qf = new QueryFilterClass();
             // The ID is concatenated into the where clause as it stands, with no quoting.
-            qf.WhereClause = _table.Fields.get_Field(_idFieldIndex).Name + " = " + ID;
+            qf.WhereClause = OpenIDFieldName + " = " + ID;
 
             return (_table.RowCount(qf) > 0);
         }
@@ -364,7 +364,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
             try
             {
                 IQueryFilter pQueryFilter = new QueryFilterClass();
-                pQueryFilter.WhereClause = _table.Fields.get_Field(_idFieldIndex).Name + " = " + aID.ToString(CultureInfo.InvariantCulture);
+                pQueryFilter.WhereClause = OpenIDFieldName + " = " + aID.ToString(CultureInfo.InvariantCulture);
                 pCursor = _table.Search(pQueryFilter, false);
 
                 // Returns only the first match, and returns null if there are no rows. The cursor
@@ -470,6 +470,13 @@ namespace RALRARIX.ISKNLib.Geodatabase
         public Int32 IDFieldIndex
         {
             get { return _idFieldIndex; }
+        }
+
+
+        /// <summary>Jméno atributu s ID v otevřené tabulce; OID atribut, pokud slouží jako ID.</summary>
+        public string OpenIDFieldName
+        {
+            get { return _table.Fields.get_Field(_idFieldIndex).Name; }
         }
         #endregion
     }

@@ -416,7 +416,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			queryFilter = new QueryFilterClass();
 			// The ID goes into the clause as written, with no quoting, so it works only for
 			// numeric ID fields.
-			queryFilter.WhereClause = _Table.Fields.get_Field(_IDFieldIndex).Name + " = " + ID.ToString();
+			queryFilter.WhereClause = OpenIDFieldName + " = " + ID.ToString();
 
 			return _Table.RowCount(queryFilter) > 0;
 		}
@@ -437,7 +437,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
 				queryFilter = new QueryFilterClass();
 				// The ID string is placed into the where clause as given; a string key would need
 				// quotes supplied by the caller.
-				queryFilter.WhereClause = _Table.Fields.get_Field(_IDFieldIndex).Name + " = " + ID;
+				queryFilter.WhereClause = OpenIDFieldName + " = " + ID;
 				cursor = _Table.Search(queryFilter, false);
 				return cursor.NextRow();
 			}
@@ -584,6 +584,17 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			get
 			{
 				return _IDFieldIndex;
+			}
+		}
+
+		/// <summary>
+		/// Jméno pole s identifikátorem v otevřené tabulce; OID pole, pokud slouží jako ID.
+		/// </summary>
+		public string OpenIDFieldName
+		{
+			get
+			{
+				return _Table.Fields.get_Field(_IDFieldIndex).Name;
 			}
 		}
 	}

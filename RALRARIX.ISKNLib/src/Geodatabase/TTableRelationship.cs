@@ -102,9 +102,9 @@ namespace RALRARIX.ISKNLib.Geodatabase
 		}
 
 		// Textový klíč dej do apostrofů
-		private string FormatDestKeyValue(int iFieldIndex,object Value)
+		private static string FormatKeyValue(ITable Table,int iFieldIndex,object Value)
 		{
-			if (Dest.Table.Fields.get_Field(iFieldIndex).Type==esriFieldType.esriFieldTypeString)
+			if (Table.Fields.get_Field(iFieldIndex).Type==esriFieldType.esriFieldTypeString)
 				return "'"+Value.ToString().Replace("'","''")+"'";
 			return Value.ToString();
 		}
@@ -128,11 +128,11 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type==esriFieldType.esriFieldTypeString)
 			{
 				// String keys are quoted, with apostrophes doubled: O'Neil becomes 'O''Neil'.
-				pQueryFilter.WhereClause=Source.Table.Fields.get_Field(Source.IDFieldIndex).Name+" = '"+key.ToString().Replace("'","''")+"'";
+				pQueryFilter.WhereClause=Source.OpenIDFieldName+" = '"+key.ToString().Replace("'","''")+"'";
 			}
 			else
 			{
-				pQueryFilter.WhereClause=Source.Table.Fields.get_Field(Source.IDFieldIndex).Name+" = "+key.ToString();
+				pQueryFilter.WhereClause=Source.OpenIDFieldName+" = "+key.ToString();
 			}
 			// Najdi zaznamy
 			return Source.Table.Search(pQueryFilter,false);
@@ -154,11 +154,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			if (System.Convert.IsDBNull(key)) return null;
 			// Vytvoř query filtr
 			IQueryFilter pQueryFilter=new QueryFilterClass();
-			// Pokuď je pole textové, pak dej názvy do apostrofů
-			if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type==esriFieldType.esriFieldTypeString)
-				pQueryFilter.WhereClause="("+Source.Table.Fields.get_Field(Source.IDFieldIndex).Name+" = '"+key.ToString().Replace("'","''")+"')";
-			else
-				pQueryFilter.WhereClause="("+Source.Table.Fields.get_Field(Source.IDFieldIndex).Name+" = "+key.ToString()+")";
+			pQueryFilter.WhereClause="("+Source.OpenIDFieldName+" = "+FormatKeyValue(Source.Table,Source.IDFieldIndex,key)+")";
 			if (FilterString!=null && FilterString.Length>0) 
 				pQueryFilter.WhereClause=pQueryFilter.WhereClause+" AND ("+FilterString+")";
 			// Najdi záznamy
@@ -196,13 +192,13 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			CheckDestTable();	// Zjisti zda byla tabulka otevřena
 			// Vytvoř query filtr
 			IQueryFilter pQueryFilter=new QueryFilterClass();
-			string WhereClause=ForeignKey+" = "+FormatDestKeyValue(GetForeignKeyIndex(),SourceRowID);
+			string WhereClause=ForeignKey+" = "+FormatKeyValue(Dest.Table,GetForeignKeyIndex(),SourceRowID);
 			// Pokud je definován druhý cizí klíč
 			if (SecondForeignKey!=null)
 			{
 				// The two keys are OR-ed, so a destination row matches on either key. This is used
 				// for edges that can point to the source from either end.
-				WhereClause=WhereClause+" OR "+SecondForeignKey+"="+FormatDestKeyValue(GetSecondForeignKeyIndex(),SourceRowID);
+				WhereClause=WhereClause+" OR "+SecondForeignKey+"="+FormatKeyValue(Dest.Table,GetSecondForeignKeyIndex(),SourceRowID);
 			}
 			pQueryFilter.WhereClause=WhereClause;
 			// Najdi záznamy
@@ -232,11 +228,11 @@ namespace RALRARIX.ISKNLib.Geodatabase
 			CheckDestTable();	// Zjisti zda byla tabulka otevřena
 			// Vytvoř query filtr
 			IQueryFilter pQueryFilter=new QueryFilterClass();
-			string WhereClause="("+ForeignKey+" = "+FormatDestKeyValue(GetForeignKeyIndex(),Source.GetID(SourceRow));
+			string WhereClause="("+ForeignKey+" = "+FormatKeyValue(Dest.Table,GetForeignKeyIndex(),Source.GetID(SourceRow));
 			// Pokud je definován druhý cizí klíč
 			if (SecondForeignKey!=null)
 			{
-				WhereClause=WhereClause+" OR "+SecondForeignKey+"="+FormatDestKeyValue(GetSecondForeignKeyIndex(),Source.GetID(SourceRow));
+				WhereClause=WhereClause+" OR "+SecondForeignKey+"="+FormatKeyValue(Dest.Table,GetSecondForeignKeyIndex(),Source.GetID(SourceRow));
 			}
 			// The OR pair is closed in parentheses before the AND filter, so the filter applies to
 			// both key branches.

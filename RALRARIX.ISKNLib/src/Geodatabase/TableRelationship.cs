@@ -80,9 +80,9 @@ namespace RALRARIX.ISKNLib.Geodatabase
             return Dest.GetValue(pRow, GetSecondForeignKeyIndex());
         }
 
-        private string FormatDestKeyValue(int iFieldIndex, object Value)
+        private static string FormatKeyValue(ITable Table, int iFieldIndex, object Value)
         {
-            if (Dest.Table.Fields.get_Field(iFieldIndex).Type == esriFieldType.esriFieldTypeString)
+            if (Table.Fields.get_Field(iFieldIndex).Type == esriFieldType.esriFieldTypeString)
                 return "'" + Value.ToString().Replace("'", "''") + "'";
             return Value.ToString();
         }
@@ -108,9 +108,9 @@ namespace RALRARIX.ISKNLib.Geodatabase
             // String IDs are quoted with single quotes doubled, so O'Brien becomes 'O''Brien';
             // other types are written unquoted.
             if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type == esriFieldType.esriFieldTypeString)
-                pQueryFilter.WhereClause = string.Format("{0}  = '{1}'", Source.Table.Fields.get_Field(Source.IDFieldIndex).Name, SourceRowID.ToString().Replace("'", "''"));
+                pQueryFilter.WhereClause = string.Format("{0}  = '{1}'", Source.OpenIDFieldName, SourceRowID.ToString().Replace("'", "''"));
             else
-                pQueryFilter.WhereClause = Source.Table.Fields.get_Field(Source.IDFieldIndex).Name + " = " + SourceRowID.ToString();
+                pQueryFilter.WhereClause = Source.OpenIDFieldName + " = " + SourceRowID.ToString();
 
             return Source.Table.Search(pQueryFilter, false);
         }
@@ -129,10 +129,7 @@ namespace RALRARIX.ISKNLib.Geodatabase
 
             IQueryFilter pQueryFilter = new QueryFilter();
             // String IDs are quoted here as in the single-argument overload.
-            if (Source.Table.Fields.get_Field(Source.IDFieldIndex).Type == esriFieldType.esriFieldTypeString)
-                pQueryFilter.WhereClause = "(" + Source.Table.Fields.get_Field(Source.IDFieldIndex).Name + " = '" + SourceRowID.ToString().Replace("'", "''") + "')";
-            else
-                pQueryFilter.WhereClause = "(" + Source.Table.Fields.get_Field(Source.IDFieldIndex).Name + " = " + SourceRowID.ToString() + ")";
+            pQueryFilter.WhereClause = "(" + Source.OpenIDFieldName + " = " + FormatKeyValue(Source.Table, Source.IDFieldIndex, SourceRowID) + ")";
 
             if (FilterString != null && FilterString.Length > 0)
                 pQueryFilter.WhereClause = pQueryFilter.WhereClause + " AND (" + FilterString + ")";
@@ -176,10 +173,10 @@ namespace RALRARIX.ISKNLib.Geodatabase
 
             IQueryFilter pQueryFilter = new QueryFilter();
 
-            string sWhereClause = ForeignKey + " = " + FormatDestKeyValue(GetForeignKeyIndex(), SourceRowID);
+            string sWhereClause = ForeignKey + " = " + FormatKeyValue(Dest.Table, GetForeignKeyIndex(), SourceRowID);
             if (SecondForeignKey != null)
             {
-                sWhereClause = sWhereClause + " OR " + SecondForeignKey + "=" + FormatDestKeyValue(GetSecondForeignKeyIndex(), SourceRowID);
+                sWhereClause = sWhereClause + " OR " + SecondForeignKey + "=" + FormatKeyValue(Dest.Table, GetSecondForeignKeyIndex(), SourceRowID);
             }
 
             pQueryFilter.WhereClause = sWhereClause;
@@ -205,11 +202,11 @@ namespace RALRARIX.ISKNLib.Geodatabase
             IQueryFilter pQueryFilter = new QueryFilter();
             // The parentheses keep the OR of both keys grouped before the extra filter is ANDed
             // on.
-            string sWhereClause = "(" + ForeignKey + " = " + FormatDestKeyValue(GetForeignKeyIndex(), Source.GetID(SourceRow));
+            string sWhereClause = "(" + ForeignKey + " = " + FormatKeyValue(Dest.Table, GetForeignKeyIndex(), Source.GetID(SourceRow));
 
             if (SecondForeignKey != null)
             {
-                sWhereClause = sWhereClause + " OR " + SecondForeignKey + "=" + FormatDestKeyValue(GetSecondForeignKeyIndex(), Source.GetID(SourceRow));
+                sWhereClause = sWhereClause + " OR " + SecondForeignKey + "=" + FormatKeyValue(Dest.Table, GetSecondForeignKeyIndex(), Source.GetID(SourceRow));
             }
 
             sWhereClause = sWhereClause + ")";
