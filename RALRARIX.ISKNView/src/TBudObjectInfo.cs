@@ -154,9 +154,7 @@ namespace RALRARIX.ISKNView
 			// The base document has to exist first, because every following step appends to its
 			// DocumentElement.
 			ret=base.GenerateXml();
-			TKUObjectInfo KUInfo=KU;
-			if(KUInfo!=null)
-				KUInfo.GenerateInXML(ret);
+			KU?.GenerateInXML(ret);
 			// The order of the heading and data calls sets the order of sections in the output:
 			// the cadastral area, then the CastBNadpis heading with the building, then the
 			// CastANadpis heading with the owners.

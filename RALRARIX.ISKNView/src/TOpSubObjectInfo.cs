@@ -144,12 +144,12 @@ namespace RALRARIX.ISKNView
 			NewElement=Doc.CreateElement("vla.id");
 			// GetVla never returns null when a row is present, though the row inside it may be
 			// null, in which case its ID and share come out null.
-			NewElement.InnerText=GetValueString(Vla==null?null:Vla.ID);
+			NewElement.InnerText=GetValueString(Vla?.ID);
 			Element.AppendChild(NewElement);
 		
 			// podil
 			NewElement=Doc.CreateElement("vla.podil");
-			NewElement.InnerText=GetValueString(Vla==null?null:Vla.Part);
+			NewElement.InnerText=GetValueString(Vla?.Part);
 			Element.AppendChild(NewElement);
 
 			// TEL_ID

@@ -646,9 +646,7 @@ namespace RALRARIX.ISKNView
 
 			// The call order fixes the section order in the document: area, heading B, parcel
 			// data, heading A, owners, heading F, buildings.
-			TKUObjectInfo KUInfo = KU;
-			if (KUInfo != null)
-				KUInfo.GenerateInXML(Doc);
+			KU?.GenerateInXML(Doc);
 
 			TXMLConstants.GenerateNadpisInXML(Doc, "CastBNadpis");
 

@@ -321,9 +321,7 @@ namespace RALRARIX.ISKNView
 			XmlDocument ret;
 
 			ret=base.GenerateXml();
-			TKUObjectInfo KUInfo=KU;
-			if(KUInfo!=null)
-				KUInfo.GenerateInXML(ret);
+			KU?.GenerateInXML(ret);
 			// The order of the calls is the order of sections in the report. CastB1Nadpis and
 			// CastDNadpis to CastFNadpis are written as headings with no data of their own, except
 			// that detail points follow CastFNadpis.
