@@ -476,6 +476,10 @@ namespace RALRARIX.ISKN.Actions
                         }
                     }
 
+                    // The key positions count editable fields only; a row's values are read at
+                    // the field's index among all fields.
+                    List<int> pkRowIndexes = pkFieldIndexes.Select(i => buffer.FindField(editableFields.ElementAt(i).Name)).ToList();
+
                     TableSortDescription sortDescription = new TableSortDescription(sorts);
 
                     Row previousRow = null, row = null;
@@ -496,10 +500,10 @@ namespace RALRARIX.ISKN.Actions
                                 if (previousRow != null)
                                 {
                                     int sameFieldsCount = 0;
-                                    foreach (var pkIndex in pkFieldIndexes)
+                                    foreach (var pkIndex in pkRowIndexes)
                                     {
-                                        object value = row.GetOriginalValue(row.FindField(editableFields.ElementAt(pkIndex).Name));
-                                        object pvalue = previousRow.GetOriginalValue(previousRow.FindField(editableFields.ElementAt(pkIndex).Name));
+                                        object value = row.GetOriginalValue(pkIndex);
+                                        object pvalue = previousRow.GetOriginalValue(pkIndex);
                                         // A null compared with a value is a difference. Two nulls
                                         // count as equal, so rows with null keys can also be
                                         // removed as duplicates.
